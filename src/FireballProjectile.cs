@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Lobbed projectile that deals its stored damage to each enemy in its blast range.
+/// </summary>
+public class FireballProjectile : ProjectileBase {
+	
+	protected override void DamageEnemy(IEnemy enemy) {
+		enemy.DamageEnemy(m_DamageRate, m_FireClass);
+	}
+	
+}
