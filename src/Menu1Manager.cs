@@ -254,7 +254,7 @@ public class Menu1Manager : MonoBehaviour
 			
 			// Locked towers are returned early so they are never added to m_AvailableTowers and
 			// their indices stay dense.
-			if (towerState != TowerState.AVAILABLE)
+			if (towerState != TowerState.Sold)
 			{
 				towerChoose.SetIconLocked();
 				return;

@@ -85,6 +85,10 @@ public class SpriteAnimator
 	{
 		get { return m_IsIdle; }
 	}
+	public void SetAnimation(int start, int end)
+	{
+		SetAnimation(start, end, 0f, false);
+	}
 	public void SetAnimation(int start, int end, float animDelay, bool loop)
 	{
 		m_Start = start;

@@ -293,7 +293,7 @@ public class TowerAvailability
 		{
 			FireClass firetype = TowerProperties.GetSingleton()
 				.GetFireClass(tower.Type);
-			if (firetype == fireClass && tower.State != TowerState.Bought)
+			if (firetype == fireClass && tower.State != TowerState.Sold)
 				return false;
 		}
 		

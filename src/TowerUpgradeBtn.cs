@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public delegate void TowerUpgradeDelegate();
-
 public class TowerUpgradeBtn : MonoBehaviour 
 {
     /// <summary>

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a level ended.
+/// </summary>
+public enum LevelEndState
+{
+	LevelComplete,
+	LevelFailed,
+	LevelQuit,
+}

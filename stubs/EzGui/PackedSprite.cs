@@ -1,0 +1,4 @@
+// Stand-in for the sprite package's packed-atlas sprite (PackedSprite); all behaviour is inherited.
+public class PackedSprite : AutoSpriteBase
+{
+}

@@ -1,0 +1,80 @@
+// Stand-in for the GUI package's panel base (UIPanelBase): four transitions indexed by
+// UIPanelManager.SHOW_MODE; a bring-in activates the panel and its children at its start, a dismiss
+// deactivates them at its end.
+using UnityEngine;
+
+public class UIPanelBase : MonoBehaviour
+{
+	private EZTransition[] m_Transitions;
+	private bool m_IsShowing;
+
+	/// <summary>True from the start of a bring-in until a dismiss starts.</summary>
+	public bool IsShowing
+	{
+		get { return m_IsShowing; }
+	}
+
+	private void Awake()
+	{
+		m_IsShowing = gameObject.active;
+	}
+
+	public EZTransition GetTransition(UIPanelManager.SHOW_MODE mode)
+	{
+		return GetTransition((int)mode);
+	}
+
+	public EZTransition GetTransition(int index)
+	{
+		// A copy of a panel gets transitions of its own.
+		if (m_Transitions == null || !ReferenceEquals(m_Transitions[0].m_Panel, this))
+		{
+			m_Transitions = new EZTransition[4];
+			for (int i = 0; i < m_Transitions.Length; i++)
+				m_Transitions[i] = new EZTransition(this, (UIPanelManager.SHOW_MODE)i);
+		}
+		return m_Transitions[index];
+	}
+
+	public void StartTransition(UIPanelManager.SHOW_MODE mode)
+	{
+		GetTransition(mode).Start();
+	}
+
+	public void BringIn()
+	{
+		StartTransition(UIPanelManager.SHOW_MODE.BringInForward);
+	}
+
+	public void Dismiss()
+	{
+		StartTransition(UIPanelManager.SHOW_MODE.DismissForward);
+	}
+
+	internal void OnTransitionStarting(EZTransition transition)
+	{
+		foreach (EZTransition other in m_Transitions)
+			if (other != transition)
+				other.Stop();
+		if (IsBringIn(transition.m_Mode))
+		{
+			m_IsShowing = true;
+			gameObject.SetActiveRecursively(true);
+		}
+		else
+		{
+			m_IsShowing = false;
+		}
+	}
+
+	internal void OnTransitionEnded(EZTransition transition)
+	{
+		if (!IsBringIn(transition.m_Mode))
+			gameObject.SetActiveRecursively(false);
+	}
+
+	private static bool IsBringIn(UIPanelManager.SHOW_MODE mode)
+	{
+		return mode == UIPanelManager.SHOW_MODE.BringInForward || mode == UIPanelManager.SHOW_MODE.BringInBack;
+	}
+}
