@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-public class TowerAvailabilityTests
+public class TowerAvailabilityTests : IDisposable
 {
 	/// <summary>
 	/// Points persistentDataPath at an empty folder and reloads, so the states come from Resources.
@@ -15,6 +15,14 @@ public class TowerAvailabilityTests
 		TowerAvailability availability = TowerAvailability.GetSingleton();
 		availability.LoadTowerData();
 		return availability;
+	}
+
+	/// <summary>
+	/// Leaves the shared singleton with the starting states for the tests that follow.
+	/// </summary>
+	public void Dispose()
+	{
+		FreshLoad();
 	}
 
 	[Fact]

@@ -4,14 +4,14 @@ namespace HexagonMap
 {
 	/// <summary>
 	/// One tile of the hexagon map: its centre on the sphere, an orientation whose up axis is the
-	/// outward surface normal, and its region type. Regions start Empty, so only the cells a map
-	/// names get a type and a tile.
+	/// outward surface normal, and its region type. A region the map does not name keeps the
+	/// default type, Dummy.
 	/// </summary>
 	public class HexagonRegion
 	{
 		private Vector3 m_Center;
 		private Quaternion m_Orientation;
-		private RegionType m_Type = RegionType.Empty;
+		private RegionType m_Type;
 
 		public HexagonRegion(Vector3 center, Quaternion orientation)
 		{

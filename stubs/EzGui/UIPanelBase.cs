@@ -1,6 +1,6 @@
 // Stand-in for the GUI package's panel base (UIPanelBase): four transitions indexed by
-// UIPanelManager.SHOW_MODE; a bring-in activates the panel and its children at its start, a dismiss
-// deactivates them at its end.
+// UIPanelManager.SHOW_MODE; a bring-in activates the panel object at its start, a dismiss deactivates
+// it at its end. The children keep the active state that the scripts gave them.
 using UnityEngine;
 
 public class UIPanelBase : MonoBehaviour
@@ -59,7 +59,7 @@ public class UIPanelBase : MonoBehaviour
 		if (IsBringIn(transition.m_Mode))
 		{
 			m_IsShowing = true;
-			gameObject.SetActiveRecursively(true);
+			gameObject.active = true;
 		}
 		else
 		{
@@ -70,7 +70,7 @@ public class UIPanelBase : MonoBehaviour
 	internal void OnTransitionEnded(EZTransition transition)
 	{
 		if (!IsBringIn(transition.m_Mode))
-			gameObject.SetActiveRecursively(false);
+			gameObject.active = false;
 	}
 
 	private static bool IsBringIn(UIPanelManager.SHOW_MODE mode)

@@ -1,0 +1,380 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The in-level jobs, played through the host's scenes and input (taps, drags, keys, button presses).
+/// Campaign maps: 0 has Gen_01 and Weapon_01, 100 resources, one wave of two or three Enemy01 on
+/// path 0 (cells (9,0) to (2,0)) after 10 s, one of them carrying a collectable; 2 has four towers
+/// and three waves.
+/// </summary>
+public class LevelTests
+{
+	#region helpers
+	/// <summary>
+	/// A fresh run: an empty data folder, no objects, the saved data reloaded from it and the kept
+	/// managers' first-instance flags cleared (as in a new process); then the main menu.
+	/// </summary>
+	private static void Boot(int campaignMap)
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
+		EngineHost.Reset();
+		foreach (Type kept in new Type[] { typeof(GameManager), typeof(AudioManager) })
+			kept.GetField("m_IsCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		LevelProgress.GetSingleton().LoadProgressData();
+		LevelProgress.GetSingleton().SetNextCampaignMapId(campaignMap);
+		TowerAvailability.GetSingleton().LoadTowerData();
+		AchievementData.GetSingleton().LoadAchievementData();
+		Commands.Boot();
+	}
+
+	/// <summary>Plays the campaign from the main menu, at that map.</summary>
+	private static void StartCampaign(int map = 0)
+	{
+		Boot(map);
+		Run("press Menu0Manager/PanelPlayMode/BtnCampaign");
+		Assert.True(RunUntil(() => EngineHost.LoadedSceneName == "Level", 5f));
+		EngineHost.Step();
+		Assert.Equal(LevelMapInfo.GetSingleton().GetMapForMapId(map), GameManager.GetSingleton().MapFile);
+	}
+
+	private static void Run(string line)
+	{
+		Assert.Equal(string.Empty, Commands.Execute(line));
+	}
+
+	private static string Num(float f)
+	{
+		return f.ToString(CultureInfo.InvariantCulture);
+	}
+
+	private static Vector3 ScreenOf(int latitude, int longitude)
+	{
+		HexagonMap.HexagonRegion region;
+		Assert.True(EarthControl.GetSingleton().GetHexagonRegionByCell(new HexagonMap.HexaCell(latitude, longitude), out region));
+		return Camera.main.WorldToScreenPoint(region.Center);
+	}
+
+	private static void Tap(Vector3 screen)
+	{
+		Run("tap " + Num(screen.x) + " " + Num(screen.y));
+	}
+
+	private static Vector3 WorldOf(int latitude, int longitude)
+	{
+		Vector3 position;
+		EarthControl.GetSingleton().GetPositionByCell(new HexagonMap.HexaCell(latitude, longitude), out position);
+		return position;
+	}
+
+	private static HexagonMap.RegionType RegionType(int latitude, int longitude)
+	{
+		HexagonMap.HexagonRegion region;
+		EarthControl.GetSingleton().GetHexagonRegionByCell(new HexagonMap.HexaCell(latitude, longitude), out region);
+		return region.GetRegionType();
+	}
+
+	private static TowerIconHud HudButton(int index)
+	{
+		foreach (TowerIconHud hud in UnityEngine.Object.FindObjectsOfType(typeof(TowerIconHud)))
+			if (hud.IconIndex == index)
+				return hud;
+		return null;
+	}
+
+	/// <summary>Presses HUD tower button index (stacked from the last one up), then taps the tile.</summary>
+	private static void PlaceTower(int index, int latitude, int longitude)
+	{
+		Run("press GuiControl/StaticControls/UI_Towerbuttons/#" + (HudButtonCount() - 1 - index) + "/Button");
+		Tap(ScreenOf(latitude, longitude));
+	}
+
+	private static int HudButtonCount()
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(TowerIconHud)).Length;
+	}
+
+	private static ITower TowerOn(int latitude, int longitude)
+	{
+		foreach (TowerBase tower in UnityEngine.Object.FindObjectsOfType(typeof(TowerBase)))
+			if (tower.gameObject.active && tower.Cell.Latitude == latitude && tower.Cell.Longitude == longitude)
+				return tower;
+		return null;
+	}
+
+	private static uint Resources
+	{
+		get { return ResourceControl.GetSingleton().ResourceCount; }
+	}
+
+	private static float WaveProgress
+	{
+		get { return Commands.Find("GuiControl/StaticControls/UI_EnemyWaves/ProgressWave").GetComponent<UIProgressBar>().Value; }
+	}
+
+	private static int EnemyCount
+	{
+		get { return EnemyControl.GetSingleton().GetActiveEnemyList().Count; }
+	}
+
+	private static bool IsShowing(string path)
+	{
+		return Commands.Find(path).GetComponent<UIPanelBase>().IsShowing;
+	}
+
+	/// <summary>Steps until the condition holds, at most that many seconds.</summary>
+	private static bool RunUntil(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += EngineHost.FrameStep)
+		{
+			if (condition())
+				return true;
+			EngineHost.Step();
+		}
+		return condition();
+	}
+
+	/// <summary>Three Weapon_01 around the battery, one every recharge.</summary>
+	private static void GuardBattery()
+	{
+		PlaceTower(1, 2, 1);
+		Run("wait 3.1");
+		PlaceTower(1, 2, 11);
+		Run("wait 3.1");
+		PlaceTower(1, 3, 1);
+	}
+	#endregion
+
+	[Fact]
+	public void LevelStartsWithMapResourcesTowerButtonsAndWaveCursors()
+	{
+		StartCampaign(2);
+
+		Assert.Equal("110", Commands.Find("GuiControl/StaticControls/UI_DynamicText/TxtResources").GetComponent<SpriteText>().Text);
+		Assert.Equal(4, UnityEngine.Object.FindObjectsOfType(typeof(TowerIconHud)).Length);
+		Assert.Equal(TowerClass.Weapon_04, HudButton(3).Class);
+		int cursors = 0;
+		foreach (Transform child in Commands.Find("GuiControl/StaticControls/UI_EnemyWaves").transform)
+			if (child.name.StartsWith("WaveProgressCursor"))
+				cursors++;
+		Assert.Equal(3, cursors);
+	}
+
+	[Fact]
+	public void TowerGoesOnlyOnTowerableTileCostingItsPriceAndRecharging()
+	{
+		StartCampaign();
+
+		PlaceTower(1, 3, 1);
+		Assert.Equal(HexagonMap.RegionType.Towered, RegionType(3, 1));
+		Assert.Equal(TowerClass.Weapon_01, TowerOn(3, 1).TowerClass);
+		Assert.Equal(80u, Resources);
+		Assert.True(HudButton(1).IsRecharging);
+
+		PlaceTower(0, 3, 0);
+		Assert.Equal(HexagonMap.RegionType.EnemyPath, RegionType(3, 0));
+		Assert.Equal(80u, Resources);
+		Assert.False(HudButton(0).IsRecharging);
+
+		// The recharge ends and the button can be used again.
+		Run("wait 3.5");
+		Assert.False(HudButton(1).IsRecharging);
+		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, HudButton(1).transform.FindChild("Button").GetComponent<UIButton>().controlState);
+	}
+
+	[Fact]
+	public void GeneratorAddsItsOutputEveryFiveSeconds()
+	{
+		StartCampaign();
+		PlaceTower(0, 2, 1);
+		Assert.Equal(80u + 3u, Resources);
+
+		Run("wait 5");
+		Assert.Equal(80u + 6u, Resources);
+		Assert.Equal("86", Commands.Find("GuiControl/StaticControls/UI_DynamicText/TxtResources").GetComponent<SpriteText>().Text);
+	}
+
+	[Fact]
+	public void WaveSpawnsAfterItsDelayAndEnemiesWalkThePath()
+	{
+		StartCampaign();
+		Run("wait 9");
+		Assert.Equal(0, EnemyCount);
+
+		Assert.True(RunUntil(() => EnemyCount > 0, 2f));
+		IEnemy enemy = EnemyControl.GetSingleton().GetActiveEnemyList()[0];
+		Vector3 start = enemy.Position;
+		Assert.True(Vector3.Distance(start, WorldOf(9, 0)) < 2f);
+
+		Run("wait 2");
+		Assert.True(Vector3.Distance(enemy.Position, WorldOf(2, 0)) < Vector3.Distance(start, WorldOf(2, 0)) - 1f);
+	}
+
+	[Fact]
+	public void WeaponKillsEnemyThatVaporizesAndDropsACollectableThatATapCollects()
+	{
+		StartCampaign();
+		GuardBattery();
+
+		bool vaporized = false;
+		Collectable dropped = null;
+		Assert.True(RunUntil(() =>
+		{
+			foreach (Vaporize v in UnityEngine.Object.FindObjectsOfType(typeof(Vaporize)))
+				vaporized |= v.gameObject.active;
+			foreach (Collectable c in UnityEngine.Object.FindObjectsOfType(typeof(Collectable)))
+				if (c.gameObject.active)
+					dropped = c;
+			return dropped != null;
+		}, 30f));
+		Assert.True(vaporized);
+
+		Run("wait 1");
+		Tap(Camera.main.WorldToScreenPoint(dropped.transform.position));
+		Assert.False(dropped.gameObject.active);
+		Assert.Equal(50u, ResourceControl.GetSingleton().CollectablesValue);
+	}
+
+	[Fact]
+	public void EnemiesAtTheBatteryDrainItAndTheLevelIsLostThenRestartReloadsTheMap()
+	{
+		StartCampaign();
+		Assert.True(RunUntil(() => EnemyCount > 0 && !ResourceControl.GetSingleton().IsBatteryUntouched, 60f));
+		Assert.False(IsShowing("GuiControl/SubPanels/PanelGameLost"));
+
+		Assert.True(RunUntil(() => IsShowing("GuiControl/SubPanels/PanelGameLost"), 30f));
+		Assert.True(LevelManager.GetSingleton().IsPaused);
+		Assert.Equal(0, LevelProgress.GetSingleton().NextCampaignMap);
+
+		Run("press GuiControl/SubPanels/PanelGameLost/BtnRestart");
+		Run("wait 0.2");
+		Assert.Equal("Map00", GameManager.GetSingleton().MapFile);
+		Assert.Equal(100u, Resources);
+		Assert.Equal(0, EnemyCount);
+		Assert.False(LevelManager.GetSingleton().IsPaused);
+	}
+
+	[Fact]
+	public void ClearingTheLastWaveWinsSavingProgressUnlocksAndPointsThenNextLevelLoadsMap01()
+	{
+		StartCampaign();
+		GuardBattery();
+		Assert.True(RunUntil(() => IsShowing("GuiControl/SubPanels/PanelGameWon"), 60f));
+
+		// What the win saved, read back from the data folder.
+		LevelProgress.GetSingleton().LoadProgressData();
+		Assert.Equal(1, LevelProgress.GetSingleton().NextCampaignMap);
+		TowerAvailability.GetSingleton().LoadTowerData();
+		Assert.Equal(TowerState.Unlocked, TowerAvailability.GetSingleton().GetTowerState(TowerClass.Gen_03));
+		Assert.Equal(ResourceControl.GetSingleton().CollectablesValue, LevelProgress.GetSingleton().TotalCollectables);
+
+		Run("press GuiControl/SubPanels/PanelGameWon/BtnNextLevel");
+		Run("wait 0.2");
+		Assert.Equal("Map01", GameManager.GetSingleton().MapFile);
+		Assert.Equal(1, GameManager.GetSingleton().CurrentMapId);
+		Assert.Equal(3, HudButtonCount());
+	}
+
+	[Fact]
+	public void TappingATowerOpensItsOptionsWhereUpgradeAndRecycleWork()
+	{
+		StartCampaign();
+		PlaceTower(1, 3, 1);
+		Run("wait 0.5");
+		Tap(ScreenOf(3, 1));
+		Assert.True(IsShowing("GuiControl/SubPanels/Panel_WeaponOptions"));
+
+		Run("press GuiControl/SubPanels/Panel_WeaponOptions/Options/BtnUpgradeAttack/Button");
+		Assert.Equal(80u - 30u, Resources);
+		Assert.Equal(TowerUpgrade.Attack_Level1, TowerOn(3, 1).TowerUpgrade);
+		Assert.Equal(4f / TowerProperties.GetSingleton().MaximumAttack, TowerOn(3, 1).WeaponAttackNormalized);
+
+		Run("press GuiControl/SubPanels/Panel_WeaponOptions/BtnRecycle");
+		Assert.Equal(50u + 3u, Resources);
+		Assert.Equal(HexagonMap.RegionType.Towerable, RegionType(3, 1));
+		Assert.Null(TowerOn(3, 1));
+		Assert.False(IsShowing("GuiControl/SubPanels/Panel_WeaponOptions"));
+	}
+
+	[Fact]
+	public void FastForwardSpeedsTimeUntilTheNextWave()
+	{
+		StartCampaign();
+		Run("press GuiControl/StaticControls/UI_EnemyWaves/FastforwardBtn");
+		Assert.Equal(3f, Time.timeScale);
+
+		// At 3x the wave's portal (3 s before its 10 s delay) opens after about 2.3 s.
+		Run("wait 2.5");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Commands.Find("GuiControl/StaticControls/UI_EnemyWaves/FastforwardBtn").GetComponent<UIButton>().controlState);
+	}
+
+	[Fact]
+	public void PauseFreezesEnemiesAndResumeContinues()
+	{
+		StartCampaign();
+		Assert.True(RunUntil(() => EnemyCount > 0, 12f));
+		Run("wait 0.5");
+		IEnemy enemy = EnemyControl.GetSingleton().GetActiveEnemyList()[0];
+
+		Run("press GuiControl/StaticControls/PauseButton");
+		Assert.True(IsShowing("GuiControl/SubPanels/Panel_GamePause"));
+		Vector3 paused = enemy.Position;
+		Run("wait 2");
+		Assert.Equal(paused, enemy.Position);
+
+		Run("press GuiControl/SubPanels/Panel_GamePause/BtnResume");
+		Run("wait 0.5");
+		Assert.NotEqual(paused, enemy.Position);
+		Assert.False(IsShowing("GuiControl/SubPanels/Panel_GamePause"));
+
+		Run("key escape");
+		Assert.True(LevelManager.GetSingleton().IsPaused);
+		Assert.True(IsShowing("GuiControl/SubPanels/Panel_GamePause"));
+	}
+
+	[Fact]
+	public void DraggingRotatesTheCamera()
+	{
+		StartCampaign();
+		Transform pivot = GameObject.Find("_CameraPivot").transform;
+		Run("drag 240 160 340 160");
+		Run("wait 2");
+		Assert.True(Vector3.Angle(Vector3.up, pivot.rotation * Vector3.up) > 5f);
+	}
+
+	[Fact]
+	public void SaveAndQuitThenLoadSavedRestoresTheLevel()
+	{
+		StartCampaign();
+		PlaceTower(1, 5, 1);
+		Assert.True(RunUntil(() => EnemyCount > 1, 20f));
+		Run("wait 1");
+		Run("press GuiControl/StaticControls/PauseButton");
+		Vector3 enemyAt = EnemyControl.GetSingleton().GetActiveEnemyList()[0].Position;
+		int enemies = EnemyCount;
+		uint resources = Resources;
+		float wave = WaveProgress;
+
+		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
+		Assert.Equal("MainMenu", EngineHost.LoadedSceneName);
+		// Pressed without the host's settling time, to find the enemies where they were saved.
+		Commands.Find("Menu0Manager/PanelPlayMode/BtnLoadSaved").GetComponent<UIButton>().Press();
+		Assert.True(RunUntil(() => EngineHost.LoadedSceneName == "Level", 5f));
+		EngineHost.Step();
+
+		Assert.Equal(TowerClass.Weapon_01, TowerOn(5, 1).TowerClass);
+		Assert.Equal(HexagonMap.RegionType.Towered, RegionType(5, 1));
+		Assert.Equal(resources, Resources);
+		Assert.Equal(enemies, EnemyCount);
+		Assert.Equal(wave, WaveProgress, 0.01f);
+		Assert.True(Vector3.Distance(enemyAt, EnemyControl.GetSingleton().GetActiveEnemyList()[0].Position) < 0.5f);
+		Assert.True(ResourceControl.GetSingleton().IsBatteryUntouched);
+		Assert.Equal(2, HudButtonCount());
+	}
+}
