@@ -52,7 +52,7 @@ public static class CustomizeScene
 		GameObject slots = Obj("SelectedTowers", p);
 		for (int i = 0; i < 5; ++i)
 		{
-			TowerIcon<TowerIconSelect>(slots, "Slot" + i);
+			TowerIcon<TowerIconSelect>(Obj("Slot" + i, slots));
 		}
 		PanelButton(p, "BtnPlay", panels, "PanelLoading", menu, "OnSelectTowerselectNext");
 		PanelButton(p, "BtnBack", panels, "PanelOverview");
@@ -62,27 +62,14 @@ public static class CustomizeScene
 		menu.TowerAddRow.AddComponent<UIListItemContainer>();
 		for (int i = 1; i <= 4; ++i)
 		{
-			TowerIcon<TowerIconChoose>(menu.TowerAddRow, "Column" + i);
+			TowerIcon<TowerIconChoose>(Obj("Column" + i, menu.TowerAddRow));
 		}
 
 		p = menu.PanelAlmanac.gameObject;
-		Button(p, "BtnAlienAlmanac", menu, "OnSelectAlienAlmanac");
-		Button(p, "BtnTowerAlmanac", menu, "OnSelectTowerAlmanac");
-		Button(p, "BtnArmory", menu, "OnSelectArmoryBtn");
+		AlmanacButtons(p, menu);
 		// The almanac menu is also reached back from an enemy icon's almanac, past the manager, so
 		// its back button dismisses it by itself too.
 		PanelButton(p, "BtnBack", panels, "PanelTowerSelect", menu.PanelAlmanac, "Dismiss");
 		StartPanels(panels, menu.PanelOverview);
-	}
-
-	/// <summary>A tower icon with the children TowerIconBase looks up; frame class+2 is the tower.</summary>
-	private static T TowerIcon<T>(GameObject parent, string name) where T : TowerIconBase
-	{
-		T icon = Add<T>(parent, name);
-		Sprite(icon.gameObject, "Backglow", 2);
-		Button(icon.gameObject, "Button", icon, "OnSelectButton");
-		Sprite(icon.gameObject, "Icon", 36);
-		Text(icon.gameObject, "Pricetag");
-		return icon;
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Text;
 using UnityEngine;
 using static SceneKit;
@@ -12,11 +11,11 @@ using static SceneKit;
 public static class LevelScene
 {
 	/// <summary>The globe's scale: the map's radius is 10 times it.</summary>
-	public const float GlobeScale = 5f;
+	private const float GlobeScale = 5f;
 	/// <summary>The camera's distance from the globe's centre, above the map's centre (+Y pole).</summary>
-	public const float CameraDistance = 90f;
+	private const float CameraDistance = 90f;
 	/// <summary>Where the GUI lives in the world; the GUI camera maps it 1:1 to screen pixels around the centre.</summary>
-	public static readonly Vector3 GuiOrigin = new Vector3(2000f, 0f, 0f);
+	private static readonly Vector3 GuiOrigin = new Vector3(2000f, 0f, 0f);
 
 	private static readonly string[] TowerMeshes1 = { "TowerMesh" };
 	private static readonly string[] TowerMeshes2 = { "TurretBase", "Turret" };
@@ -69,9 +68,9 @@ public static class LevelScene
 		earth.TargetRegionPrefab = Prefab("TargetRegion");
 		TargetRegion region = earth.TargetRegionPrefab.AddComponent<TargetRegion>();
 		Add<MeshRenderer>(earth.TargetRegionPrefab, "RegionMesh");
-		region.EnabledMaterial = NamedMaterial("RegionEnabled");
-		region.DisabledMaterial = NamedMaterial("RegionDisabled");
-		region.SelectedMaterial = NamedMaterial("RegionSelected");
+		region.EnabledMaterial = new Material();
+		region.DisabledMaterial = new Material();
+		region.SelectedMaterial = new Material();
 
 		earth.TowerBadgePrefab = Prefab("TowerBadge");
 		earth.TowerBadgePrefab.AddComponent<BadgeUpgrade>();
@@ -106,7 +105,7 @@ public static class LevelScene
 		SphereCollider collider = tower.AddComponent<SphereCollider>();
 		collider.center = new Vector3(0f, 1f, 0f);
 		collider.radius = 1.5f;
-		Obj("BadgeAnchor", tower).transform.localPosition = new Vector3(0f, 3.5f, 0f);
+		Obj("BadgeAnchor", tower);
 
 		if (isGenerator)
 		{
@@ -128,12 +127,9 @@ public static class LevelScene
 			return tower;
 		}
 
-		string[] parts = TowerMeshes2;
+		string[] parts = IsOneMeshTower(towerClass) ? TowerMeshes1 : TowerMeshes2;
 		switch (towerClass)
 		{
-		case TowerClass.Weapon_05: case TowerClass.Weapon_07: case TowerClass.Weapon_09: case TowerClass.Weapon_19:
-			parts = TowerMeshes1;
-			break;
 		case TowerClass.Weapon_08: case TowerClass.Weapon_10: case TowerClass.Weapon_12: case TowerClass.Weapon_13:
 		case TowerClass.Weapon_14: case TowerClass.Weapon_22:
 			parts = TowerMeshes3;
@@ -164,11 +160,8 @@ public static class LevelScene
 	/// <summary>Lobbed projectile: animation 0 flies (looping), 1 explodes; its two sounds.</summary>
 	private static GameObject ProjectilePrefab<T>(string name) where T : ProjectileBase
 	{
-		GameObject shot = Prefab(name);
-		shot.AddComponent<T>().DamageRange = 3f;
-		PackedSprite sprite = shot.AddComponent<PackedSprite>();
-		Frames(sprite, 4, 2);
-		sprite.animations[0].loopCycles = -1;
+		GameObject shot = ShotPrefab<T>(name);
+		shot.GetComponent<T>().DamageRange = 3f;
 		Add<AudioSource>(shot, "AudioShoot");
 		Add<AudioSource>(shot, "AudioExplode");
 		return shot;
@@ -179,9 +172,7 @@ public static class LevelScene
 	{
 		GameObject shot = Prefab(name);
 		shot.AddComponent<T>();
-		PackedSprite sprite = shot.AddComponent<PackedSprite>();
-		Frames(sprite, 4, 2);
-		sprite.animations[0].loopCycles = -1;
+		Looping(shot.AddComponent<PackedSprite>(), 2);
 		return shot;
 	}
 
@@ -218,25 +209,13 @@ public static class LevelScene
 		MeshChild(enemies.EnemyVaporizePrefab, "VaporizeMesh");
 
 		enemies.EnemyHaloPrefab = Prefab("Halo");
-		PackedSprite halo = enemies.EnemyHaloPrefab.AddComponent<PackedSprite>();
-		Frames(halo, 4);
-		halo.animations[0].loopCycles = -1;
+		Looping(enemies.EnemyHaloPrefab.AddComponent<PackedSprite>(), 1);
 
-		// One gate per path (maps have up to three), at the path's first cell when the map is known.
+		// One gate per path (maps have up to three); they only place the portal, which is not drawn.
 		enemies.EnemyGates = new GameObject[3];
-		HexagonMap.HexagonMapBase map = new HexagonMap.HexagonMapBase(GlobeScale * 10f, Vector3.zero, 2.5f, 10);
 		for (int i = 0; i < enemies.EnemyGates.Length; ++i)
 		{
-			GameObject gate = Obj("EnemyGate" + i, root);
-			Vector3 position;
-			if (MapLoader.GetSingleton().IsMapLoaded && i < MapLoader.GetSingleton().GetEnemyPathCount() &&
-				map.GetPositionByIndex(MapLoader.GetSingleton().GetEnemyPath(i)[0].Latitude,
-					MapLoader.GetSingleton().GetEnemyPath(i)[0].Longitude, out position))
-			{
-				gate.transform.position = position;
-				gate.transform.rotation = map.GetSurfacePerpendicularOrientation(position);
-			}
-			enemies.EnemyGates[i] = gate;
+			enemies.EnemyGates[i] = Obj("EnemyGate" + i, root);
 		}
 	}
 
@@ -274,86 +253,75 @@ public static class LevelScene
 		GameObject controls = Obj("StaticControls", root);
 		// The tower buttons stack up from the bottom-left corner.
 		At(Obj("UI_Towerbuttons", controls), left, bottom);
-		GameObject texts = At(Obj("UI_DynamicText", controls), left + 60f, -bottom - 20f);
+		GameObject texts = Obj("UI_DynamicText", controls);
 		Text(texts, "TxtResources");
-		At(Text(texts, "TxtCollectables").gameObject, 80f, 0f);
-		GameObject waves = At(Obj("UI_EnemyWaves", controls), 0f, bottom + 15f);
-		Bar(waves, "ProgressWave").SetSize(156.5f, 10f);
-		Size(At(Button(waves, "FastforwardBtn", gui, "OnSelectFastforwardBtn").gameObject, 100f, 0f), 30f, 30f);
-		At(Sprite(waves, "FastforwardAnim", 4).gameObject, 100f, 0f);
+		Text(texts, "TxtCollectables");
+		GameObject waves = Obj("UI_EnemyWaves", controls);
+		Bar(waves, "ProgressWave");
+		Button(waves, "FastforwardBtn", gui, "OnSelectFastforwardBtn");
+		Sprite(waves, "FastforwardAnim", 4);
 		gui.PauseButton = Button(controls, "PauseButton", gui, "OnSelectPauseBtn");
-		Size(At(gui.PauseButton.gameObject, -left - 20f, -bottom - 20f), 30f, 30f);
-		At(Text(root, "Fps").gameObject, 0f, -bottom - 10f);
+		Text(root, "Fps");
 
 		gui.LoadingWindow = Obj("LoadingWindow", root);
 		gui.LoadingWindow.active = false;
 
-		gui.HudTowerButton = IconPrefab<TowerIconHud>("HudTowerButton");
+		gui.HudTowerButton = TowerIcon<TowerIconHud>(Prefab("HudTowerButton")).gameObject;
 		PackedSprite recharge = Sprite(gui.HudTowerButton, "Recharge", 20);
 		recharge.animations[0].name = "AnimRecharge";
-		gui.UnlockTowerIcon = IconPrefab<TowerIconUnlocked>("UnlockTowerIcon");
+		gui.UnlockTowerIcon = TowerIcon<TowerIconUnlocked>(Prefab("UnlockTowerIcon")).gameObject;
 		gui.WaveProgressCursor = Prefab("WaveProgressCursor");
 
 		GameObject sub = Obj("SubPanels", root);
 		gui.SubPanelManager = sub.AddComponent<UIPanelManager>();
 
 		// Tower options on the right of the screen, upgrade buttons inside the back panel.
-		UIPanel weapon = HiddenPanel(sub, "Panel_WeaponOptions", -left - 55f, 20f);
-		gui.WeaponOptions = Add<WeaponOptions>(weapon.gameObject, "Options");
+		gui.WeaponOptions = OptionsPanel<WeaponOptions>(sub, "Panel_WeaponOptions", gui, -left - 55f);
 		GameObject w = gui.WeaponOptions.gameObject;
-		OptionChildren(w);
 		Bar(w, "LevelAttack");
 		Bar(w, "LevelRange");
 		Bar(w, "LevelRate");
 		Text(w, "TxtFireClass");
 		UpgradeButton(w, "BtnUpgradeAttack", 0, -30f);
 		UpgradeButton(w, "BtnUpgradeRange", 2, 30f);
-		Button(weapon.gameObject, "BtnRecycle", gui, "OnSelectRecycleBtn");
 
-		UIPanel generator = HiddenPanel(sub, "Panel_GeneratorOptions", -left - 55f, 20f);
-		gui.GeneratorOptions = Add<GeneratorOptions>(generator.gameObject, "Options");
-		GameObject g = gui.GeneratorOptions.gameObject;
-		OptionChildren(g);
-		Bar(g, "LevelOutput");
-		UpgradeButton(g, "BtnUpgradeOutput", 4, 0f);
-		Button(generator.gameObject, "BtnRecycle", gui, "OnSelectRecycleBtn");
+		gui.GeneratorOptions = OptionsPanel<GeneratorOptions>(sub, "Panel_GeneratorOptions", gui, -left - 55f);
+		Bar(gui.GeneratorOptions.gameObject, "LevelOutput");
+		UpgradeButton(gui.GeneratorOptions.gameObject, "BtnUpgradeOutput", 4, 0f);
 
-		GameObject pause = HiddenPanel(sub, "Panel_GamePause", 0f, 0f).gameObject;
+		GameObject pause = HiddenPanel(sub, "Panel_GamePause").gameObject;
 		Button(pause, "BtnResume", gui, "OnSelectResumeBtn");
 		Button(pause, "BtnMainMenu", gui, "OnSelectMainMenuBtnInPause");
 
-		gui.PanelGameWon = HiddenPanel(sub, "PanelGameWon", 0f, 0f);
+		gui.PanelGameWon = HiddenPanel(sub, "PanelGameWon");
 		GameObject won = gui.PanelGameWon.gameObject;
 		Button(won, "BtnNextLevel", gui, "OnSelectNextLevelBtn");
 		Button(won, "BtnRestart", gui, "OnSelectRestartBtn");
 		Button(won, "BtnMainMenu", gui, "OnSelectMainMenuBtn");
 		Obj("IconAnchor", won);
-		Text(won, "LblUnlocked").Text = "Towers unlocked";
+		Obj("LblUnlocked", won);
 		// No purchase code exists: the buy button is only shown or hidden.
 		Add<UIButton>(won, "BtnBuyFullGame");
 
-		gui.PanelGameLost = HiddenPanel(sub, "PanelGameLost", 0f, 0f);
+		gui.PanelGameLost = HiddenPanel(sub, "PanelGameLost");
 		Button(gui.PanelGameLost.gameObject, "BtnRestart", gui, "OnSelectRestartBtn");
 		Button(gui.PanelGameLost.gameObject, "BtnMainMenu", gui, "OnSelectMainMenuBtn");
 	}
 
-	/// <summary>A tower icon: glow, button (wired to the icon's OnSelectButton), icon frames (lock, empty, one per class), price.</summary>
-	private static GameObject IconPrefab<T>(string name) where T : TowerIconBase
+	/// <summary>
+	/// A hidden tower options panel at x (its back panel's area takes taps from the globe), with
+	/// the options script, the children TowerOptionBase looks up and the recycle button.
+	/// </summary>
+	private static T OptionsPanel<T>(GameObject parent, string name, GuiControl gui, float x) where T : TowerOptionBase
 	{
-		GameObject icon = Prefab(name);
-		T script = icon.AddComponent<T>();
-		Sprite(icon, "Backglow", 2);
-		Button(icon, "Button", script, "OnSelectButton");
-		Sprite(icon, "Icon", 36);
-		Text(icon, "Pricetag");
-		return icon;
-	}
-
-	private static void OptionChildren(GameObject options)
-	{
-		Text(options, "TxtCost");
-		Text(options, "TxtRecycle");
-		Sprite(options, "BackPanel", 1).SetSize(110f, 220f);
+		UIPanel panel = HiddenPanel(parent, name);
+		At(panel.gameObject, x, 20f);
+		T options = Add<T>(panel.gameObject, "Options");
+		Text(options.gameObject, "TxtCost");
+		Text(options.gameObject, "TxtRecycle");
+		Sprite(options.gameObject, "BackPanel", 1).SetSize(110f, 220f);
+		Button(panel.gameObject, "BtnRecycle", gui, "OnSelectRecycleBtn");
+		return options;
 	}
 
 	/// <summary>An upgrade button: its icon's animations level1 and level1 + 1 (frame 0 enabled, 1 disabled).</summary>
@@ -369,10 +337,9 @@ public static class LevelScene
 	}
 
 	/// <summary>A panel that starts hidden: its own object inactive, its children active.</summary>
-	private static UIPanel HiddenPanel(GameObject parent, string name, float x, float y)
+	private static UIPanel HiddenPanel(GameObject parent, string name)
 	{
 		UIPanel panel = Panel(parent, name);
-		At(panel.gameObject, x, y);
 		panel.gameObject.active = false;
 		return panel;
 	}
@@ -380,9 +347,8 @@ public static class LevelScene
 	private static void BuildTutorial()
 	{
 		GameObject root = Obj("TutorialOverlay");
-		root.transform.position = GuiOrigin;
 		TutorialOverlay tutorial = root.AddComponent<TutorialOverlay>();
-		GameObject panel = HiddenPanel(root, "Panel_Tutorial", 0f, 0f).gameObject;
+		GameObject panel = HiddenPanel(root, "Panel_Tutorial").gameObject;
 		Text(panel, "TxtHint");
 		Button(panel, "BtnBack", tutorial, "OnSelectBackBtn");
 	}
@@ -396,7 +362,7 @@ public static class LevelScene
 	public static string Look()
 	{
 		StringBuilder s = new StringBuilder();
-		if (EngineHost.LoadedSceneName != "Level" || !EarthControl.GetSingleton().IsIntialized())
+		if (!EarthControl.GetSingleton().IsIntialized())
 		{
 			return string.Empty;
 		}
@@ -446,17 +412,11 @@ public static class LevelScene
 		return go;
 	}
 
-	private static GameObject Size(GameObject go, float width, float height)
+	/// <summary>Gives a sprite anims blank animations of four frames; the first one loops.</summary>
+	private static void Looping(PackedSprite sprite, int anims)
 	{
-		go.GetComponent<SpriteRoot>().SetSize(width, height);
-		return go;
-	}
-
-	private static Material NamedMaterial(string name)
-	{
-		Material material = new Material();
-		material.name = name;
-		return material;
+		Frames(sprite, 4, anims);
+		sprite.animations[0].loopCycles = -1;
 	}
 
 	private static void Clips(Animation animation, params string[] names)

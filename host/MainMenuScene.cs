@@ -51,8 +51,7 @@ public static class MainMenuScene
 		Button(p, "BtnPlay", menu, "OnSelectPlayBtn");
 		Text(p, "TextMapdata");
 		Button(p, "BtnBack", menu, "OnSelectQuickPlayBackBtn");
-		menu.LItemMapselect = Prefab("LItemMapselect");
-		menu.LItemMapselect.AddComponent<UIListItem>();
+		menu.LItemMapselect = ListItem("LItemMapselect");
 		Sprite(menu.LItemMapselect, "MapIcon", 23);
 
 		p = menu.PanelWarning.gameObject;
@@ -64,9 +63,7 @@ public static class MainMenuScene
 		Button(p, "BtnBack", menu, "OnSelectMoreGamesBackBtn");
 
 		p = menu.PanelAlmanac.gameObject;
-		Button(p, "BtnAlienAlmanac", menu, "OnSelectAlienAlmanac");
-		Button(p, "BtnTowerAlmanac", menu, "OnSelectTowerAlmanac");
-		Button(p, "BtnArmory", menu, "OnSelectArmoryBtn");
+		AlmanacButtons(p, menu);
 		PanelButton(p, "BtnBack", panels, "PanelPlayMode");
 
 		GameObject[] towers = DisplayTowers();
@@ -86,8 +83,7 @@ public static class MainMenuScene
 	/// <summary>The list item used by the Armory and the tower almanac.</summary>
 	public static GameObject TowerItem()
 	{
-		GameObject item = Prefab("LItemTower");
-		item.AddComponent<UIListItem>();
+		GameObject item = ListItem("LItemTower");
 		Sprite(item, "IconBackglow", 2);
 		Sprite(item, "IconState", 3);
 		Sprite(item, "IconTower", 34);
@@ -106,8 +102,7 @@ public static class MainMenuScene
 			{
 				continue;
 			}
-			if (towerClass == TowerClass.Weapon_05 || towerClass == TowerClass.Weapon_07 ||
-				towerClass == TowerClass.Weapon_09 || towerClass == TowerClass.Weapon_19)
+			if (IsOneMeshTower(towerClass))
 			{
 				WeaponDisplaySingle single = towers[i].AddComponent<WeaponDisplaySingle>();
 				single.Size = 8; single.Column = i % 8; single.Row = i / 8;
@@ -190,8 +185,7 @@ public static class MainMenuScene
 		Button(a, "BtnBack", almanac, "OnSelectBackBtn");
 		almanac.PanelOwner = owner;
 		almanac.PanelReturn = back;
-		almanac.LitemAlienPrefab = Prefab("LItemAlien");
-		almanac.LitemAlienPrefab.AddComponent<UIListItem>();
+		almanac.LitemAlienPrefab = ListItem("LItemAlien");
 		Sprite(almanac.LitemAlienPrefab, "IconEnemy", 8);
 		Sprite(almanac.LitemAlienPrefab, "IconBackglow", 2);
 		for (int i = 0; i < almanac.DisplayAliensPrefab.Length; ++i)

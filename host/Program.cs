@@ -63,20 +63,20 @@ public static class Commands
 			break;
 		case "press":
 			GameObject target = Find(a[1]);
-			UIButton button = target != null ? target.GetComponent<UIButton>() : null;
+			UIButton button = target != null && IsShown(target.transform) ? target.GetComponent<UIButton>() : null;
 			if (button == null)
 			{
-				return "no button " + a[1] + "\n";
+				return "no button shown at " + a[1] + "\n";
 			}
 			button.Press();
 			EngineHost.Run(Settle);
 			break;
 		case "pick":
 			target = Find(a[1]);
-			UIScrollList list = target != null ? target.GetComponent<UIScrollList>() : null;
+			UIScrollList list = target != null && IsShown(target.transform) ? target.GetComponent<UIScrollList>() : null;
 			if (list == null)
 			{
-				return "no list " + a[1] + "\n";
+				return "no list shown at " + a[1] + "\n";
 			}
 			list.PickItem(int.Parse(a[2].TrimStart('#')));
 			EngineHost.Run(Settle);
@@ -186,7 +186,10 @@ public static class Commands
 		return true;
 	}
 
-	/// <summary>The visible panels, the texts shown and each visible control's state.</summary>
+	/// <summary>
+	/// The visible panels, the texts shown and each visible control's state; in a level also the
+	/// board (see LevelScene.Look).
+	/// </summary>
 	public static string Look()
 	{
 		StringBuilder s = new StringBuilder("scene " + EngineHost.LoadedSceneName + "\n");
@@ -237,6 +240,11 @@ public static class Commands
 			{
 				s.Append("sprite " + PathOf(t) + " frame " + (int)sprite.UVs.x + "\n");
 			}
+		}
+		// In a level, where to tap on the globe.
+		if (EngineHost.LoadedSceneName == "Level")
+		{
+			s.Append(LevelScene.Look());
 		}
 		return s.ToString();
 	}

@@ -128,6 +128,43 @@ public static class SceneKit
 		EngineHost.SceneBuilt += start;
 	}
 
+	/// <summary>
+	/// Makes icon a tower icon: its script and the children TowerIconBase looks up, glow, button
+	/// (wired to the icon's OnSelectButton), icon frames (lock, empty, then class + 2) and price.
+	/// </summary>
+	public static T TowerIcon<T>(GameObject icon) where T : TowerIconBase
+	{
+		T script = icon.AddComponent<T>();
+		Sprite(icon, "Backglow", 2);
+		Button(icon, "Button", script, "OnSelectButton");
+		Sprite(icon, "Icon", 36);
+		Text(icon, "Pricetag");
+		return script;
+	}
+
+	/// <summary>A list item prefab, to which the caller adds the children its list looks up.</summary>
+	public static GameObject ListItem(string name)
+	{
+		GameObject item = Prefab(name);
+		item.AddComponent<UIListItem>();
+		return item;
+	}
+
+	/// <summary>The almanac menu's buttons, wired to the same handlers on either menu manager.</summary>
+	public static void AlmanacButtons(GameObject panel, MonoBehaviour menu)
+	{
+		Button(panel, "BtnAlienAlmanac", menu, "OnSelectAlienAlmanac");
+		Button(panel, "BtnTowerAlmanac", menu, "OnSelectTowerAlmanac");
+		Button(panel, "BtnArmory", menu, "OnSelectArmoryBtn");
+	}
+
+	/// <summary>The weapon classes built (and displayed) from one mesh, TowerMesh; the others have a turret.</summary>
+	public static bool IsOneMeshTower(TowerClass towerClass)
+	{
+		return towerClass == TowerClass.Weapon_05 || towerClass == TowerClass.Weapon_07 ||
+			towerClass == TowerClass.Weapon_09 || towerClass == TowerClass.Weapon_19;
+	}
+
 	/// <summary>A child with a MeshFilter whose blank mesh has a quad's UV array.</summary>
 	public static MeshFilter MeshChild(GameObject parent, string name)
 	{

@@ -52,10 +52,7 @@ public class AchievementData
 
 	public void SetUnlocked(eAchievement achievement)
 	{
-		if (!m_Unlocked.Contains(achievement))
-		{
-			m_Unlocked.Add(achievement);
-		}
+		m_Unlocked.Add(achievement);
 	}
 
 	/// <summary>
@@ -117,7 +114,7 @@ public class AchievementData
 		}
 
 		Hashtable achievementData = new Hashtable();
-		achievementData["KillCount"] = (int)m_KillCount;
+		achievementData["KillCount"] = m_KillCount;
 		achievementData["Unlocked"] = list;
 
 		// Encode to JSON string

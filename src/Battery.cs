@@ -9,7 +9,6 @@ public class Battery
 	private HexagonMap.HexaCell m_Cell;
 	private int m_StartStrength;
 	private List<AttackPath> m_AttackPaths;
-	private int m_NextAttackPath = 0;
 
 	public Battery(HexagonMap.HexaCell cell, int strength, List<AttackPath> attackPaths)
 	{
@@ -23,16 +22,18 @@ public class Battery
 
 	/// <summary>
 	/// Takes the attack paths of the given enemy path in turn, so successive enemies use different
-	/// approaches. Never null: with no attack path for that id the list is empty.
+	/// approaches: the path taken moves to the back of the list. Never null: with no attack path
+	/// for that id the list is empty.
 	/// </summary>
 	public List<HexagonMap.HexaCell> GetNextAttackPath(int pathId)
 	{
 		for (int i = 0; i < m_AttackPaths.Count; ++i)
 		{
-			AttackPath attackPath = m_AttackPaths[(m_NextAttackPath + i) % m_AttackPaths.Count];
+			AttackPath attackPath = m_AttackPaths[i];
 			if (attackPath.PathId == pathId)
 			{
-				m_NextAttackPath = (m_NextAttackPath + i + 1) % m_AttackPaths.Count;
+				m_AttackPaths.RemoveAt(i);
+				m_AttackPaths.Add(attackPath);
 				return attackPath.Cells;
 			}
 		}

@@ -64,6 +64,14 @@ public class LevelManager : MonoBehaviour
 		}
 		else
 		{
+			// A save keeps the map file, not the map id that the end of the level reports.
+			for (int mapId = 0; mapId < LevelMapInfo.GetSingleton().MapCount; mapId++)
+			{
+				if (LevelMapInfo.GetSingleton().GetMapForMapId(mapId) == gameManager.MapFile)
+				{
+					gameManager.SetCurrentMapId(mapId);
+				}
+			}
 			gameManager.InitializeGameControllersSaved();
 		}
 	}

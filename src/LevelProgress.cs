@@ -152,7 +152,7 @@ public class LevelProgress
 		Hashtable progressData = new Hashtable();
 		progressData["NextCampaignMap"] = m_NextCampaignMap;
 		progressData["QuickplayMapIdEnd"] = m_QuickplayMapIdEnd;
-		progressData["TotalCollectables"] = (int)m_TotalCollectables;
+		progressData["TotalCollectables"] = m_TotalCollectables;
 
 		// Encode to JSON string
 		string progressDefn;

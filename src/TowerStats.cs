@@ -164,7 +164,7 @@ public class TowerStats : MonoBehaviour
     /// <param name="recycle">How much credits will be retrned to the player when the tower is recycled</param>
     /// <param name="attack">Weapon towers only - damage dealt per bullet</param>
     /// <param name="range">Weapon towers only - range the weapon is effective</param>
-    /// <param name="rate">Weapon towers only - shots fired per second</param>
+    /// <param name="rate">Weapon towers only - consecutive time between firing bullets</param>
     /// <param name="fireType">Weapon towers only - Type of the tower that this weapon is</param>
     public void SetWeaponStats(uint cost, uint recycle, float attack, float range, float rate, FireClass fireType)
     {

@@ -294,8 +294,8 @@ public abstract class WeaponTowerBase : TowerBase, IPausable
 		
 		m_TargetBehaviour.Update(Time.deltaTime);
 		
-		// Fire at the rate of fire, in shots per second. The delay only runs down to zero while
-		// nothing is shot, so the first shot at a new target leaves at once.
+		// Fire at the rate of fire, in shots per second. While nothing is shot the delay stays run
+		// out, so the first shot at a new target leaves at once.
 		if (m_TimeDelay > 0.0f)
 			m_TimeDelay -= Time.deltaTime;
 		
@@ -336,8 +336,8 @@ public abstract class WeaponTowerBase : TowerBase, IPausable
 	}
 	
 	/// <summary>
-	/// The three values only shape the beam's look (every line-fire tower passes 8, 1 and 0.01);
-	/// the tower prefabs carry no beam object, so they are not kept and the hit alone is dealt.
+	/// Line fire hits at once. The three values (every line-fire tower passes 8, 1 and 0.01) would
+	/// only shape how a beam looks; nothing here draws one, so they are not kept.
 	/// </summary>
 	protected void CreateWeaponBehaviourLinefire(int beamSize, int beamFrames, float beamDelay)
 	{

@@ -67,11 +67,7 @@ namespace HexagonMap
 			latitude = -1;
 			longitude = -1;
 
-			Vector3 direction = position - m_Origin;
-			if (direction.sqrMagnitude <= 0.0f)
-				return false;
-
-			Vector3 surface = m_Origin + direction.normalized * m_Radius;
+			Vector3 surface = m_Origin + (position - m_Origin).normalized * m_Radius;
 			float nearest = m_InterRingDistanceLong;
 			for (int ring = 0; ring < m_HexaGrid.Count; ++ring)
 			{

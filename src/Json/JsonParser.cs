@@ -6,28 +6,27 @@ namespace Json
 {
 	/// <summary>
 	/// Reads and writes JSON text. Objects decode to Hashtable (string keys), arrays to ArrayList,
-	/// strings to string, true/false to bool and null to null. A whole number decodes to int (long
-	/// when it does not fit), so ToString() prints plain digits; any other number decodes to
-	/// double. Numbers are read and written with the invariant culture.
+	/// strings to string, true/false to bool, null to null and numbers to double, whose ToString()
+	/// prints a whole number as plain digits. Numbers are read and written with the invariant
+	/// culture.
 	/// </summary>
 	public class JsonParser
 	{
 		#region Members
+		private static JsonParser m_Instance = null;
+
 		private string m_Text;
 		private int m_Index;
 		#endregion
 
 		#region Singleton
-		private static JsonParser m_Instance = null;
-
 		private JsonParser() {}
 
 		public static JsonParser GetSingleton()
 		{
 			if (m_Instance == null)
-			{
 				m_Instance = new JsonParser();
-			}
+
 			return m_Instance;
 		}
 		#endregion
@@ -38,20 +37,12 @@ namespace Json
 		/// </summary>
 		public bool JsonDecode(string json, out object value)
 		{
-			value = null;
-			if (json == null)
-				return false;
-
 			m_Text = json;
 			m_Index = 0;
-			bool success = ParseValue(out value);
-			SkipWhitespace();
-			if (!success || m_Index != m_Text.Length)
-			{
+			bool success = ParseValue(out value) && Peek() == '\0';
+			if (!success)
 				value = null;
-				return false;
-			}
-			return true;
+			return success;
 		}
 
 		/// <summary>
@@ -71,34 +62,25 @@ namespace Json
 		private bool ParseValue(out object value)
 		{
 			value = null;
-			SkipWhitespace();
-			if (m_Index >= m_Text.Length)
-				return false;
-
-			char c = m_Text[m_Index];
-			switch (c)
+			char c = Peek();
+			if (c == '{')
+				return ParseObject(out value);
+			if (c == '[')
+				return ParseArray(out value);
+			if (c == '"')
 			{
-				case '{':
-					return ParseObject(out value);
-				case '[':
-					return ParseArray(out value);
-				case '"':
-					string text;
-					bool success = ParseString(out text);
-					value = text;
-					return success;
-				case 't':
-					value = true;
-					return ParseWord("true");
-				case 'f':
-					value = false;
-					return ParseWord("false");
-				case 'n':
-					value = null;
-					return ParseWord("null");
-				default:
-					return ParseNumber(out value);
+				string text;
+				bool success = ParseString(out text);
+				value = text;
+				return success;
 			}
+			if (ParseWord("true"))
+				value = true;
+			else if (ParseWord("false"))
+				value = false;
+			else if (!ParseWord("null"))
+				return ParseNumber(out value);
+			return true;
 		}
 
 		private bool ParseObject(out object value)
@@ -106,39 +88,19 @@ namespace Json
 			Hashtable table = new Hashtable();
 			value = table;
 			m_Index++;
-
-			SkipWhitespace();
-			if (Peek() == '}')
-			{
-				m_Index++;
+			if (Take('}'))
 				return true;
-			}
 
-			while (true)
+			do
 			{
-				SkipWhitespace();
 				string key;
-				if (Peek() != '"' || !ParseString(out key))
-					return false;
-
-				SkipWhitespace();
-				if (Peek() != ':')
-					return false;
-				m_Index++;
-
 				object item;
-				if (!ParseValue(out item))
+				if (Peek() != '"' || !ParseString(out key) || !Take(':') || !ParseValue(out item))
 					return false;
 				table[key] = item;
-
-				SkipWhitespace();
-				char c = Peek();
-				m_Index++;
-				if (c == '}')
-					return true;
-				if (c != ',')
-					return false;
 			}
+			while (Take(','));
+			return Take('}');
 		}
 
 		private bool ParseArray(out object value)
@@ -146,29 +108,18 @@ namespace Json
 			ArrayList list = new ArrayList();
 			value = list;
 			m_Index++;
-
-			SkipWhitespace();
-			if (Peek() == ']')
-			{
-				m_Index++;
+			if (Take(']'))
 				return true;
-			}
 
-			while (true)
+			do
 			{
 				object item;
 				if (!ParseValue(out item))
 					return false;
 				list.Add(item);
-
-				SkipWhitespace();
-				char c = Peek();
-				m_Index++;
-				if (c == ']')
-					return true;
-				if (c != ',')
-					return false;
 			}
+			while (Take(','));
+			return Take(']');
 		}
 
 		/// <summary>
@@ -178,46 +129,35 @@ namespace Json
 		{
 			value = null;
 			StringBuilder builder = new StringBuilder();
-			m_Index++;
-
-			while (m_Index < m_Text.Length)
+			for (m_Index++; m_Index < m_Text.Length; m_Index++)
 			{
-				char c = m_Text[m_Index++];
+				char c = m_Text[m_Index];
 				if (c == '"')
 				{
+					m_Index++;
 					value = builder.ToString();
 					return true;
 				}
-				if (c != '\\')
+				// Escapes other than \b \f \n \r \t and \u stand for the character itself.
+				if (c == '\\' && ++m_Index < m_Text.Length)
 				{
-					builder.Append(c);
-					continue;
-				}
-
-				if (m_Index >= m_Text.Length)
-					return false;
-				char escaped = m_Text[m_Index++];
-				switch (escaped)
-				{
-					case '"': builder.Append('"'); break;
-					case '\\': builder.Append('\\'); break;
-					case '/': builder.Append('/'); break;
-					case 'b': builder.Append('\b'); break;
-					case 'f': builder.Append('\f'); break;
-					case 'n': builder.Append('\n'); break;
-					case 'r': builder.Append('\r'); break;
-					case 't': builder.Append('\t'); break;
-					case 'u':
+					c = m_Text[m_Index];
+					int control = "bfnrt".IndexOf(c);
+					if (control >= 0)
+					{
+						c = "\b\f\n\r\t"[control];
+					}
+					else if (c == 'u')
+					{
 						int code;
-						if (m_Index + 4 > m_Text.Length
-							|| !int.TryParse(m_Text.Substring(m_Index, 4), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out code))
+						if (m_Index + 4 >= m_Text.Length
+							|| !int.TryParse(m_Text.Substring(m_Index + 1, 4), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out code))
 							return false;
-						builder.Append((char)code);
+						c = (char)code;
 						m_Index += 4;
-						break;
-					default:
-						return false;
+					}
 				}
+				builder.Append(c);
 			}
 			return false;
 		}
@@ -227,27 +167,12 @@ namespace Json
 			value = null;
 			int start = m_Index;
 			while (m_Index < m_Text.Length && "+-0123456789.eE".IndexOf(m_Text[m_Index]) >= 0)
-			{
 				m_Index++;
-			}
 
-			string number = m_Text.Substring(start, m_Index - start);
-			if (number.IndexOfAny(new char[] { '.', 'e', 'E' }) < 0)
-			{
-				long whole;
-				if (!long.TryParse(number, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out whole))
-					return false;
-				if (whole >= int.MinValue && whole <= int.MaxValue)
-					value = (int)whole;
-				else
-					value = whole;
-				return true;
-			}
-
-			double real;
-			if (!double.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out real))
+			double number;
+			if (!double.TryParse(m_Text.Substring(start, m_Index - start), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 				return false;
-			value = real;
+			value = number;
 			return true;
 		}
 
@@ -259,17 +184,25 @@ namespace Json
 			return true;
 		}
 
-		private char Peek()
+		/// <summary>
+		/// Skips whitespace, then consumes c if it comes next.
+		/// </summary>
+		private bool Take(char c)
 		{
-			return m_Index < m_Text.Length ? m_Text[m_Index] : '\0';
+			if (Peek() != c)
+				return false;
+			m_Index++;
+			return true;
 		}
 
-		private void SkipWhitespace()
+		/// <summary>
+		/// Skips whitespace and returns the next character, or '\0' at the end of the text.
+		/// </summary>
+		private char Peek()
 		{
 			while (m_Index < m_Text.Length && char.IsWhiteSpace(m_Text[m_Index]))
-			{
 				m_Index++;
-			}
+			return m_Index < m_Text.Length ? m_Text[m_Index] : '\0';
 		}
 		#endregion
 
@@ -277,26 +210,19 @@ namespace Json
 		private bool EncodeValue(object value, StringBuilder builder)
 		{
 			if (value == null)
-			{
 				builder.Append("null");
-			}
 			else if (value is string)
-			{
 				EncodeString((string)value, builder);
-			}
 			else if (value is bool)
-			{
 				builder.Append((bool)value ? "true" : "false");
-			}
 			else if (value is IDictionary)
 			{
 				builder.Append('{');
-				bool first = true;
+				string separator = "";
 				foreach (DictionaryEntry entry in (IDictionary)value)
 				{
-					if (!first)
-						builder.Append(',');
-					first = false;
+					builder.Append(separator);
+					separator = ",";
 					EncodeString(entry.Key.ToString(), builder);
 					builder.Append(':');
 					if (!EncodeValue(entry.Value, builder))
@@ -307,30 +233,20 @@ namespace Json
 			else if (value is IList)
 			{
 				builder.Append('[');
-				bool first = true;
+				string separator = "";
 				foreach (object item in (IList)value)
 				{
-					if (!first)
-						builder.Append(',');
-					first = false;
+					builder.Append(separator);
+					separator = ",";
 					if (!EncodeValue(item, builder))
 						return false;
 				}
 				builder.Append(']');
 			}
-			else if (value is float || value is double)
-			{
-				builder.Append(((System.IFormattable)value).ToString("R", CultureInfo.InvariantCulture));
-			}
-			else if (value is System.IConvertible && value is System.IFormattable)
-			{
-				// Integral types and decimal.
+			else if (value is System.IFormattable) // a number
 				builder.Append(((System.IFormattable)value).ToString(null, CultureInfo.InvariantCulture));
-			}
 			else
-			{
 				return false;
-			}
 			return true;
 		}
 
@@ -339,22 +255,12 @@ namespace Json
 			builder.Append('"');
 			foreach (char c in text)
 			{
-				switch (c)
-				{
-					case '"': builder.Append("\\\""); break;
-					case '\\': builder.Append("\\\\"); break;
-					case '\b': builder.Append("\\b"); break;
-					case '\f': builder.Append("\\f"); break;
-					case '\n': builder.Append("\\n"); break;
-					case '\r': builder.Append("\\r"); break;
-					case '\t': builder.Append("\\t"); break;
-					default:
-						if (c < ' ')
-							builder.Append("\\u").Append(((int)c).ToString("x4"));
-						else
-							builder.Append(c);
-						break;
-				}
+				if (c == '"' || c == '\\')
+					builder.Append('\\').Append(c);
+				else if (c < ' ')
+					builder.Append("\\u").Append(((int)c).ToString("x4"));
+				else
+					builder.Append(c);
 			}
 			builder.Append('"');
 		}

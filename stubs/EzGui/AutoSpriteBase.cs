@@ -16,7 +16,6 @@ public class AutoSpriteBase : SpriteBase
 
 	public void PlayAnim(int index, int frame)
 	{
-		OwnAnimations();
 		m_CurAnimIndex = index;
 		m_CurAnim = animations[index];
 		m_LoopsLeft = m_CurAnim.loopCycles;
@@ -40,7 +39,6 @@ public class AutoSpriteBase : SpriteBase
 
 	public UVAnimation GetAnim(string animName)
 	{
-		OwnAnimations();
 		foreach (UVAnimation anim in animations)
 			if (anim.name == animName)
 				return anim;
@@ -91,18 +89,11 @@ public class AutoSpriteBase : SpriteBase
 			m_AnimComplete(this);
 	}
 
-	/// <summary>Animations hold play state, so a sprite copy takes its own copies before using them.</summary>
-	private void OwnAnimations()
+	/// <summary>Animations hold play state, so a copy (Instantiate) gets animations of its own, copied from these.</summary>
+	internal override void AfterClone()
 	{
-		if (animations.Length == 0 || ReferenceEquals(animations[0].m_Owner, this))
-			return;
-		bool claimed = !ReferenceEquals(animations[0].m_Owner, null);
-		UVAnimation[] own = new UVAnimation[animations.Length];
-		for (int i = 0; i < own.Length; i++)
-		{
-			own[i] = claimed ? animations[i].Copy() : animations[i];
-			own[i].m_Owner = this;
-		}
-		animations = own;
+		for (int i = 0; i < animations.Length; i++)
+			animations[i] = animations[i].Copy();
+		m_CurAnim = m_CurAnimIndex < 0 ? null : animations[m_CurAnimIndex];
 	}
 }

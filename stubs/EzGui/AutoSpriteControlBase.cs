@@ -44,8 +44,7 @@ public class AutoSpriteControlBase : AutoSpriteBase, IEZDragDrop
 				}
 				catch (TargetInvocationException e)
 				{
-					// The engine logs an exception in a called method and goes on.
-					Debug.LogError(e.InnerException.ToString());
+					EngineHost.LogException(e.InnerException);
 				}
 				return;
 			}

@@ -5,7 +5,7 @@ public class EZTransition : Transition
 	public delegate void OnTransitionEndDelegate(EZTransition transition);
 
 	/// <summary>Unscaled seconds a transition takes (the engine's frame loop advances it).</summary>
-	public static float Duration = 0.25f;
+	private const float Duration = 0.25f;
 
 	internal readonly UIPanelBase m_Panel;
 	internal readonly UIPanelManager.SHOW_MODE m_Mode;

@@ -1,5 +1,5 @@
 // Stand-in for the GUI package's drag-and-drop interface: only the data a control carries is used.
 public interface IEZDragDrop
 {
-	object Data { get; set; }
+	object Data { get; }
 }

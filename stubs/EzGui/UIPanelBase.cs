@@ -26,8 +26,7 @@ public class UIPanelBase : MonoBehaviour
 
 	public EZTransition GetTransition(int index)
 	{
-		// A copy of a panel gets transitions of its own.
-		if (m_Transitions == null || !ReferenceEquals(m_Transitions[0].m_Panel, this))
+		if (m_Transitions == null)
 		{
 			m_Transitions = new EZTransition[4];
 			for (int i = 0; i < m_Transitions.Length; i++)
@@ -49,6 +48,12 @@ public class UIPanelBase : MonoBehaviour
 	public void Dismiss()
 	{
 		StartTransition(UIPanelManager.SHOW_MODE.DismissForward);
+	}
+
+	/// <summary>A copy (Instantiate) gets transitions of its own.</summary>
+	internal override void AfterClone()
+	{
+		m_Transitions = null;
 	}
 
 	internal void OnTransitionStarting(EZTransition transition)

@@ -17,7 +17,6 @@ public class UVAnimation
 	public ANIM_END_ACTION onAnimEnd = ANIM_END_ACTION.Do_Nothing;
 
 	internal int m_CurFrame;
-	internal SpriteBase m_Owner;
 
 	public SPRITE_FRAME GetFrame(int index)
 	{

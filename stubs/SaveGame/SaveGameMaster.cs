@@ -1,9 +1,8 @@
 // Stand-in for the save package's master (SaveGameMaster): profiles are folders and slots are JSON files
 // under Application.persistentDataPath/SaveGames. A save holds the loaded scene's name and, per script
 // component in the scene and on kept objects (found by object path, type and order), its public fields
-// and public read-write properties of types number, bool, string, enum (by name), Vector2, Vector3,
-// Quaternion and arrays of them. Loading loads that scene and writes the values back after Awake,
-// before Start.
+// and public read-write properties of types number, bool, string, enum, Vector2, Vector3, Quaternion
+// and arrays of them. Loading loads that scene and writes the values back after Awake, before Start.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,8 +16,11 @@ public class SaveGameMaster
 {
 	public static SaveGameMaster instance = new SaveGameMaster();
 
+	/// <summary>Vectors and quaternions as their x, y, z (and w) fields.</summary>
 	private static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions
 	{
+		IncludeFields = true,
+		IgnoreReadOnlyProperties = true,
 		NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
 		WriteIndented = true
 	};
@@ -48,7 +50,6 @@ public class SaveGameMaster
 		string[] folders = Directory.GetDirectories(ProfilesFolder);
 		for (int i = 0; i < folders.Length; i++)
 			folders[i] = Path.GetFileName(folders[i]);
-		Array.Sort(folders, StringComparer.Ordinal);
 		return folders;
 	}
 
@@ -82,7 +83,7 @@ public class SaveGameMaster
 			{
 				FieldInfo field = member as FieldInfo;
 				object value = field != null ? field.GetValue(entry.Value) : ((PropertyInfo)member).GetValue(entry.Value);
-				values[member.Name] = ToJson(MemberType(member), value);
+				values[member.Name] = JsonSerializer.SerializeToNode(value, MemberType(member), s_Options);
 			}
 			if (values.Count > 0)
 				components.Add(new JsonObject { ["key"] = entry.Key, ["values"] = values });
@@ -120,12 +121,7 @@ public class SaveGameMaster
 			foreach (KeyValuePair<string, JsonNode> entry in record["values"].AsObject())
 			{
 				MemberInfo member = (MemberInfo)type.GetField(entry.Key) ?? type.GetProperty(entry.Key);
-				if (member == null)
-					continue;
-				Type memberType = MemberType(member);
-				object value = FromJson(memberType, entry.Value);
-				if (value == null && memberType.IsValueType)
-					continue;
+				object value = entry.Value.Deserialize(MemberType(member), s_Options);
 				if (member is FieldInfo)
 					((FieldInfo)member).SetValue(script, value);
 				else
@@ -168,8 +164,7 @@ public class SaveGameMaster
 			if (!f.IsInitOnly && IsScriptMember(f) && IsSaved(f.FieldType))
 				members.Add(f);
 		foreach (PropertyInfo p in type.GetProperties(BindingFlags.Instance | BindingFlags.Public))
-			if (p.GetGetMethod() != null && p.GetSetMethod() != null && p.GetIndexParameters().Length == 0
-				&& IsScriptMember(p) && IsSaved(p.PropertyType))
+			if (p.GetGetMethod() != null && p.GetSetMethod() != null && IsScriptMember(p) && IsSaved(p.PropertyType))
 				members.Add(p);
 		return members;
 	}
@@ -185,90 +180,15 @@ public class SaveGameMaster
 		return field != null ? field.FieldType : ((PropertyInfo)member).PropertyType;
 	}
 
+	/// <summary>Numbers (enums too), bools, strings, vectors, quaternions and arrays of them.</summary>
 	private static bool IsSaved(Type type)
 	{
 		if (type.IsArray)
-			return type.GetArrayRank() == 1 && IsSavedValue(type.GetElementType());
-		return IsSavedValue(type);
-	}
-
-	private static bool IsSavedValue(Type type)
-	{
-		if (type.IsEnum || type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Quaternion))
+			type = type.GetElementType();
+		if (type == typeof(Vector2) || type == typeof(Vector3) || type == typeof(Quaternion))
 			return true;
 		TypeCode code = Type.GetTypeCode(type);
 		return code == TypeCode.String || code == TypeCode.Boolean || (code >= TypeCode.SByte && code <= TypeCode.Decimal);
-	}
-
-	#endregion
-
-	#region values
-
-	private static JsonNode ToJson(Type type, object value)
-	{
-		if (value == null)
-			return null;
-		if (type.IsArray)
-		{
-			JsonArray array = new JsonArray();
-			foreach (object item in (Array)value)
-				array.Add(ToJson(type.GetElementType(), item));
-			return array;
-		}
-		if (type.IsEnum)
-			return JsonValue.Create(value.ToString());
-		if (type == typeof(Vector2))
-		{
-			Vector2 v = (Vector2)value;
-			return Floats(v.x, v.y);
-		}
-		if (type == typeof(Vector3))
-		{
-			Vector3 v = (Vector3)value;
-			return Floats(v.x, v.y, v.z);
-		}
-		if (type == typeof(Quaternion))
-		{
-			Quaternion q = (Quaternion)value;
-			return Floats(q.x, q.y, q.z, q.w);
-		}
-		return JsonSerializer.SerializeToNode(value, type, s_Options);
-	}
-
-	private static JsonArray Floats(params float[] values)
-	{
-		JsonArray array = new JsonArray();
-		foreach (float f in values)
-			array.Add(JsonSerializer.SerializeToNode(f, s_Options));
-		return array;
-	}
-
-	private static object FromJson(Type type, JsonNode node)
-	{
-		if (node == null)
-			return null;
-		if (type.IsArray)
-		{
-			JsonArray items = node.AsArray();
-			Array array = Array.CreateInstance(type.GetElementType(), items.Count);
-			for (int i = 0; i < items.Count; i++)
-				array.SetValue(FromJson(type.GetElementType(), items[i]), i);
-			return array;
-		}
-		if (type.IsEnum)
-			return Enum.Parse(type, (string)node);
-		if (type == typeof(Vector2))
-			return new Vector2(Float(node, 0), Float(node, 1));
-		if (type == typeof(Vector3))
-			return new Vector3(Float(node, 0), Float(node, 1), Float(node, 2));
-		if (type == typeof(Quaternion))
-			return new Quaternion(Float(node, 0), Float(node, 1), Float(node, 2), Float(node, 3));
-		return node.Deserialize(type, s_Options);
-	}
-
-	private static float Float(JsonNode array, int index)
-	{
-		return array[index].Deserialize<float>(s_Options);
 	}
 
 	#endregion

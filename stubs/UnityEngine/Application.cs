@@ -9,9 +9,6 @@ namespace UnityEngine
 		public static void LoadLevel(int index) { EngineHost.RequestLoad(index); }
 		public static void LoadLevel(string name) { EngineHost.RequestLoad(name); }
 
-		public static int loadedLevel { get { return EngineHost.LoadedSceneIndex; } }
-		public static string loadedLevelName { get { return EngineHost.LoadedSceneName; } }
-
 		/// <summary>Sends OnApplicationQuit and sets EngineHost.QuitRequested.</summary>
 		public static void Quit() { EngineHost.Quit(); }
 

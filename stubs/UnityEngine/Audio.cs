@@ -1,12 +1,11 @@
-// Stand-ins for the Unity engine's AudioSource, AudioClip and AudioListener: they keep their flags (no sound).
+// Stand-ins for the Unity engine's AudioSource and AudioListener: they keep their flags (no sound).
 namespace UnityEngine
 {
-	public class AudioSource : Behaviour
+	public class AudioSource : Component
 	{
-		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		bool m_Playing;
+		private bool m_Playing;
 
 		public bool isPlaying { get { return m_Playing; } }
 		public void Play() { m_Playing = true; }
@@ -14,9 +13,7 @@ namespace UnityEngine
 		public void Pause() { m_Playing = false; }
 	}
 
-	public class AudioClip : Object { }
-
-	public class AudioListener : Behaviour
+	public static class AudioListener
 	{
 		public static float volume = 1f;
 	}

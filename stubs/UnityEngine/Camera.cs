@@ -4,15 +4,14 @@ using System;
 
 namespace UnityEngine
 {
-	public class Camera : Behaviour
+	public class Camera : Component
 	{
 		public float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 
-		/// <summary>The first enabled camera on an active live object tagged "MainCamera".</summary>
+		/// <summary>The camera on the first active live object tagged "MainCamera".</summary>
 		public static Camera main
 		{
 			get
@@ -22,7 +21,7 @@ namespace UnityEngine
 					if (!go.active || go.tag != "MainCamera")
 						continue;
 					Camera cam = go.GetComponent<Camera>();
-					if (cam != null && cam.enabled)
+					if (cam != null)
 						return cam;
 				}
 				return null;
@@ -33,7 +32,7 @@ namespace UnityEngine
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
-		float TanHalfFov { get { return (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+		private float TanHalfFov { get { return (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{

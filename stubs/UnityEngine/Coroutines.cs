@@ -1,9 +1,7 @@
-// Stand-ins for the Unity engine's coroutine yield types: YieldInstruction, Coroutine, WaitForSeconds, WaitForFixedUpdate.
+// Stand-ins for the Unity engine's coroutine types: Coroutine, WaitForSeconds, WaitForFixedUpdate.
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal System.Collections.IEnumerator m_Routine;
 		internal MonoBehaviour m_Owner;
@@ -13,11 +11,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>Waits the given seconds of scaled game time.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
 }

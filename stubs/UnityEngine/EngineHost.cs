@@ -12,24 +12,22 @@ namespace UnityEngine
 		/// <summary>Unscaled seconds per frame.</summary>
 		public static float FrameStep = 1f / 30f;
 
-		static Dictionary<int, KeyValuePair<string, Action>> s_Scenes = new Dictionary<int, KeyValuePair<string, Action>>();
-		static List<GameObject> s_Objects = new List<GameObject>();
-		static List<Object> s_DestroyQueue = new List<Object>();
-		static List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Messages = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
-		static bool s_Building;
-		static int s_PendingIndex = -1;
-		static string s_PendingName;
-		static int s_Frame;
-		internal static float s_Time, s_RealTime;
+		private static Dictionary<int, KeyValuePair<string, Action>> s_Scenes = new Dictionary<int, KeyValuePair<string, Action>>();
+		private static List<GameObject> s_Objects = new List<GameObject>();
+		private static List<Object> s_DestroyQueue = new List<Object>();
+		private static List<Coroutine> s_Coroutines = new List<Coroutine>();
+		private static Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Messages = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+		private static bool s_Building;
+		private static int s_PendingIndex = -1;
+		private static string s_PendingName;
+		private static int s_Frame;
+		internal static float s_Time;
 		internal static Touch[] s_Touches = new Touch[0];
-		static HashSet<KeyCode> s_KeysPending = new HashSet<KeyCode>();
+		private static HashSet<KeyCode> s_KeysPending = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 
 		public static bool QuitRequested { get; private set; }
 		public static string LoadedSceneName { get; private set; } = "";
-		public static int LoadedSceneIndex { get; private set; } = -1;
-		internal static int FrameCount { get { return s_Frame; } }
 
 		/// <summary>After a scene's builder ran and Awake was sent, before any Start.</summary>
 		public static event Action SceneBuilt;
@@ -67,7 +65,6 @@ namespace UnityEngine
 					Object.Destroy(go);
 			ProcessDestroys();
 
-			LoadedSceneIndex = index;
 			LoadedSceneName = s_Scenes[index].Key;
 			s_Building = true;
 			try
@@ -96,7 +93,6 @@ namespace UnityEngine
 		{
 			s_Frame++;
 			s_Time += Time.deltaTime;
-			s_RealTime += FrameStep;
 			s_KeysDown = s_KeysPending;
 			s_KeysPending = new HashSet<KeyCode>();
 
@@ -142,12 +138,12 @@ namespace UnityEngine
 				Step();
 		}
 
-		static bool Runnable(MonoBehaviour b)
+		private static bool Runnable(MonoBehaviour b)
 		{
-			return !b.IsDead && b.gameObject.m_Active && b.enabled && !b.gameObject.m_Prefab;
+			return !b.IsDead && b.gameObject.m_Active && !b.gameObject.m_Prefab;
 		}
 
-		static void SendToStarted(List<MonoBehaviour> frame, string message)
+		private static void SendToStarted(List<MonoBehaviour> frame, string message)
 		{
 			foreach (MonoBehaviour b in frame)
 				if (b.m_Started && Runnable(b))
@@ -210,7 +206,7 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object obj) { s_DestroyQueue.Add(obj); }
 
-		static void ProcessDestroys()
+		private static void ProcessDestroys()
 		{
 			while (s_DestroyQueue.Count > 0)
 			{
@@ -236,7 +232,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void Teardown(GameObject go)
+		private static void Teardown(GameObject go)
 		{
 			foreach (Component c in go.m_Components.ToArray())
 				if (c.m_Awoken)
@@ -259,13 +255,11 @@ namespace UnityEngine
 			s_PendingName = null;
 			s_Frame = 0;
 			s_Time = 0f;
-			s_RealTime = 0f;
 			Time.timeScale = 1f;
 			s_Touches = new Touch[0];
 			s_KeysPending.Clear();
 			s_KeysDown.Clear();
 			QuitRequested = false;
-			LoadedSceneIndex = -1;
 			LoadedSceneName = "";
 		}
 
@@ -273,24 +267,14 @@ namespace UnityEngine
 
 		#region application messages and input
 
+		/// <summary>Sends OnApplicationQuit to every awoken script and sets QuitRequested.</summary>
 		internal static void Quit()
 		{
 			QuitRequested = true;
-			SendToAll("OnApplicationQuit", null);
-		}
-
-		/// <summary>Sends OnApplicationPause(paused) to every awoken script, as the engine does when the app is suspended or resumed.</summary>
-		public static void ApplicationPause(bool paused)
-		{
-			SendToAll("OnApplicationPause", new object[] { paused });
-		}
-
-		static void SendToAll(string message, object[] args)
-		{
 			foreach (GameObject go in AllGameObjects())
 				foreach (Component c in go.LiveComponents())
 					if (c.m_Awoken)
-						Send(c, message, args);
+						Send(c, "OnApplicationQuit");
 		}
 
 		/// <summary>What Input.touchCount/GetTouch return until changed.</summary>
@@ -303,17 +287,17 @@ namespace UnityEngine
 
 		#region messages and coroutines
 
-		/// <summary>Calls the most-derived script method of that name (any access level), logging exceptions as the engine does.</summary>
-		internal static void Send(Component c, string message, object[] args = null)
+		/// <summary>Calls the most-derived parameterless script method of that name (any access level), logging exceptions as the engine does.</summary>
+		internal static void Send(Component c, string message)
 		{
 			if (!(c is MonoBehaviour))
 				return;
-			MethodInfo m = FindMessage(c.GetType(), message, args == null ? 0 : args.Length);
+			MethodInfo m = FindMessage(c.GetType(), message);
 			if (m == null)
 				return;
 			try
 			{
-				m.Invoke(c, args);
+				m.Invoke(c, null);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -321,7 +305,7 @@ namespace UnityEngine
 			}
 		}
 
-		static MethodInfo FindMessage(Type type, string message, int argCount)
+		private static MethodInfo FindMessage(Type type, string message)
 		{
 			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, message);
 			MethodInfo found;
@@ -331,7 +315,7 @@ namespace UnityEngine
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (m.Name == message && m.GetParameters().Length == argCount)
+					if (m.Name == message && m.GetParameters().Length == 0)
 					{
 						found = m;
 						break;
@@ -342,7 +326,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static void LogException(Exception e)
+		internal static void LogException(Exception e)
 		{
 			Console.WriteLine("Exception: " + e);
 		}
@@ -357,7 +341,7 @@ namespace UnityEngine
 			return co;
 		}
 
-		static void Advance(Coroutine co)
+		private static void Advance(Coroutine co)
 		{
 			bool more;
 			try
@@ -382,7 +366,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Resumes the coroutines due in this phase (after FixedUpdate: WaitForFixedUpdate; after Update: the rest).</summary>
-		static void RunCoroutines(bool fixedPhase)
+		private static void RunCoroutines(bool fixedPhase)
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 			{

@@ -11,21 +11,17 @@ namespace UnityEngine
 		internal bool m_Active = true;
 		internal bool m_Prefab;
 		internal bool m_Kept;
-		Transform m_Transform;
+		private Transform m_Transform;
 
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, new Type[0]) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			m_Transform = new Transform();
 			Attach(m_Transform);
 			EngineHost.Register(this);
-			foreach (Type t in components)
-				AddComponent(t);
 		}
 
 		public Transform transform { get { return m_Transform; } }
@@ -42,13 +38,12 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>This object first, then its children.</summary>
 		public void SetActiveRecursively(bool state)
 		{
-			m_Active = state;
+			active = state;
 			foreach (Transform child in m_Transform.m_Children.ToArray())
 				child.gameObject.SetActiveRecursively(state);
-			if (state)
-				EngineHost.AwakeObject(this);
 		}
 
 		#region components
@@ -118,16 +113,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
 			CollectInChildren(type, includeInactive, list);
 			return list.ToArray();
 		}
 
-		void CollectInChildren(Type type, bool includeInactive, List<Component> list)
+		private void CollectInChildren(Type type, bool includeInactive, List<Component> list)
 		{
 			if (m_Destroyed)
 				return;

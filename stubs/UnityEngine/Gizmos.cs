@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public static class Gizmos
 	{
-		public static Color color = Color.white;
+		public static Color color;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 	}
 }

@@ -5,23 +5,21 @@ namespace UnityEngine
 	{
 		public static int touchCount { get { return EngineHost.s_Touches.Length; } }
 		public static Touch GetTouch(int index) { return EngineHost.s_Touches[index]; }
-		public static Touch[] touches { get { return (Touch[])EngineHost.s_Touches.Clone(); } }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.s_KeysDown.Contains(key); }
 	}
 
 	public struct Touch
 	{
-		Vector2 m_Position;
-		TouchPhase m_Phase;
+		private Vector2 m_Position;
+		private TouchPhase m_Phase;
 
 		public Touch(Vector2 position, TouchPhase phase) { m_Position = position; m_Phase = phase; }
 
 		public Vector2 position { get { return m_Position; } }
 		public TouchPhase phase { get { return m_Phase; } }
-		public int fingerId { get { return 0; } }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended, Canceled }
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Escape }
 }

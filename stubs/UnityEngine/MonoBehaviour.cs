@@ -3,7 +3,7 @@ using System.Collections;
 
 namespace UnityEngine
 {
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

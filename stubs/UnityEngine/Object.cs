@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		string m_Name = "";
+		private string m_Name = "";
 		internal bool m_Destroyed;
 
 		public virtual string name { get { return m_Name; } set { m_Name = value; } }
@@ -17,7 +17,7 @@ namespace UnityEngine
 		/// <summary>True when destroyed (or, for a component, when its game object is).</summary>
 		internal virtual bool IsDead { get { return m_Destroyed; } }
 
-		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.IsDead; }
+		private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.IsDead; }
 
 		public static bool operator ==(Object a, Object b)
 		{
@@ -29,11 +29,9 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
 
-		public override bool Equals(object o) { return ReferenceEquals(this, o); }
-		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		#region Destroy / keep
+		#region Destroy, keep, find
 
 		/// <summary>Reads as null at once; removed and sent OnDestroy at the end of the frame.</summary>
 		public static void Destroy(Object obj)
@@ -58,25 +56,13 @@ namespace UnityEngine
 				go.transform.root.gameObject.m_Kept = true;
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
+		/// <summary>The components of that type on active live objects.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
 			foreach (GameObject go in EngineHost.AllGameObjects())
-			{
-				if (!go.active)
-					continue;
-				if (type.IsInstanceOfType(go))
-					found.Add(go);
-				foreach (Component c in go.LiveComponents())
-					if (type.IsInstanceOfType(c))
-						found.Add(c);
-			}
+				if (go.m_Active)
+					found.AddRange(go.GetComponents(type));
 			return found.ToArray();
 		}
 
@@ -95,7 +81,7 @@ namespace UnityEngine
 			return Clone(original, position, rotation);
 		}
 
-		static Object Clone(Object original, Vector3 position, Quaternion rotation)
+		private static Object Clone(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -123,7 +109,7 @@ namespace UnityEngine
 			return map[original];
 		}
 
-		static GameObject CloneObject(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> pairsSrc)
+		private static GameObject CloneObject(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> pairsSrc)
 		{
 			GameObject dst = new GameObject(src.name);
 			dst.tag = src.tag;
@@ -155,7 +141,7 @@ namespace UnityEngine
 			return dst;
 		}
 
-		static object Remap(object value, Dictionary<Object, Object> map)
+		private static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			Object o = value as Object;
 			if (!ReferenceEquals(o, null))

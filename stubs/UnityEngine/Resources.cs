@@ -22,7 +22,7 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		string m_Text;
+		private string m_Text;
 		public TextAsset(string text) { m_Text = text; }
 		public string text { get { return m_Text; } }
 	}
