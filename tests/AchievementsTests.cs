@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,12 +6,8 @@ public class AchievementsTests
 	[Fact]
 	public void KillsOfEveryLevelAddUpToTheKillAchievementsAndAreSaved()
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "achievements-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
+		FreshRun.Start();
 		AchievementData data = AchievementData.GetSingleton();
-		data.LoadAchievementData();
-		EngineHost.Reset();
 		LevelManager level = new GameObject("LevelManager").AddComponent<LevelManager>();
 
 		for (int i = 0; i < 60; i++)
@@ -31,6 +25,5 @@ public class AchievementsTests
 		data.LoadAchievementData();
 		Assert.Equal(100u, data.KillCount);
 		Assert.True(data.IsUnlocked(eAchievement.JustWarmingUp));
-		EngineHost.Reset();
 	}
 }

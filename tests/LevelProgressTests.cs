@@ -1,26 +1,12 @@
-using System;
-using System.IO;
 using Xunit;
 
 public class LevelProgressTests
 {
-	/// <summary>
-	/// Points persistentDataPath at an empty folder and reloads, so the first-run values apply.
-	/// </summary>
-	private static LevelProgress FreshLoad()
-	{
-		string folder = Path.Combine(Path.GetTempPath(), "progress-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
-		LevelProgress progress = LevelProgress.GetSingleton();
-		progress.LoadProgressData();
-		return progress;
-	}
-
 	[Fact]
 	public void QuickplayOpensOnlyAsCampaignMapsAreWon()
 	{
-		LevelProgress progress = FreshLoad();
+		FreshRun.Start();
+		LevelProgress progress = LevelProgress.GetSingleton();
 		Assert.Equal(0, progress.NextCampaignMap);
 		Assert.False(progress.IsQuickplayAvailable);
 
@@ -40,7 +26,8 @@ public class LevelProgressTests
 	[Fact]
 	public void SavedProgressIsReadBackByAFreshLoad()
 	{
-		LevelProgress progress = FreshLoad();
+		FreshRun.Start();
+		LevelProgress progress = LevelProgress.GetSingleton();
 		progress.SetNextCampaignMapId(5);
 		progress.SetQuickplayMapIdEnd(4);
 		progress.AddCollectablesForMap(3, 1500);

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,22 +12,11 @@ using Xunit;
 public class LevelTests
 {
 	#region helpers
-	/// <summary>
-	/// A fresh run: an empty data folder, no objects, the saved data reloaded from it and the kept
-	/// managers' first-instance flags cleared (as in a new process); then the main menu.
-	/// </summary>
+	/// <summary>A fresh run at that campaign map, from the main menu.</summary>
 	private static void Boot(int campaignMap)
 	{
-		string folder = Path.Combine(Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
-		EngineHost.Reset();
-		foreach (Type kept in new Type[] { typeof(GameManager), typeof(AudioManager) })
-			kept.GetField("m_IsCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		LevelProgress.GetSingleton().LoadProgressData();
+		FreshRun.Start();
 		LevelProgress.GetSingleton().SetNextCampaignMapId(campaignMap);
-		TowerAvailability.GetSingleton().LoadTowerData();
-		AchievementData.GetSingleton().LoadAchievementData();
 		Commands.Boot();
 	}
 
@@ -351,10 +338,12 @@ public class LevelTests
 	[Fact]
 	public void SaveAndQuitThenLoadSavedRestoresTheLevel()
 	{
-		StartCampaign();
+		StartCampaign(2);
 		PlaceTower(1, 5, 1);
-		Assert.True(RunUntil(() => EnemyCount > 1, 20f));
-		Run("wait 1");
+		Run("wait 0.5");
+		Tap(ScreenOf(5, 1));
+		Run("press GuiControl/SubPanels/Panel_WeaponOptions/Options/BtnUpgradeAttack/Button");
+		Assert.True(RunUntil(() => EnemyCount > 0 && !ResourceControl.GetSingleton().IsBatteryUntouched, 60f));
 		Run("press GuiControl/StaticControls/PauseButton");
 		Vector3 enemyAt = EnemyControl.GetSingleton().GetActiveEnemyList()[0].Position;
 		int enemies = EnemyCount;
@@ -363,18 +352,23 @@ public class LevelTests
 
 		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
 		Assert.Equal("MainMenu", EngineHost.LoadedSceneName);
+		// Loaded by a new run, which knows nothing of the map played before.
+		FreshRun.Start(Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH"));
+		Commands.Boot();
 		// Pressed without the host's settling time, to find the enemies where they were saved.
 		Commands.Find("Menu0Manager/PanelPlayMode/BtnLoadSaved").GetComponent<UIButton>().Press();
 		Assert.True(RunUntil(() => EngineHost.LoadedSceneName == "Level", 5f));
 		EngineHost.Step();
 
-		Assert.Equal(TowerClass.Weapon_01, TowerOn(5, 1).TowerClass);
+		Assert.Equal(2, GameManager.GetSingleton().CurrentMapId);
+		Assert.Equal(TowerClass.Weapon_02, TowerOn(5, 1).TowerClass);
+		Assert.Equal(4f / TowerProperties.GetSingleton().MaximumAttack, TowerOn(5, 1).WeaponAttackNormalized);
 		Assert.Equal(HexagonMap.RegionType.Towered, RegionType(5, 1));
 		Assert.Equal(resources, Resources);
 		Assert.Equal(enemies, EnemyCount);
 		Assert.Equal(wave, WaveProgress, 0.01f);
 		Assert.True(Vector3.Distance(enemyAt, EnemyControl.GetSingleton().GetActiveEnemyList()[0].Position) < 0.5f);
-		Assert.True(ResourceControl.GetSingleton().IsBatteryUntouched);
-		Assert.Equal(2, HudButtonCount());
+		Assert.False(ResourceControl.GetSingleton().IsBatteryUntouched);
+		Assert.Equal(4, HudButtonCount());
 	}
 }

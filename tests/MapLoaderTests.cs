@@ -47,8 +47,10 @@ public class MapLoaderTests
 	}
 
 	[Fact]
-	public void EveryMapLoadsWithPathsOfNeighbouringCells()
+	public void EveryMapLoadsWithPathsOfNeighbouringCellsAndTheCampaignUnlocksEveryTower()
 	{
+		FreshRun.Start();
+		TowerAvailability availability = TowerAvailability.GetSingleton();
 		HexagonMap.HexagonMapBase map = new HexagonMap.HexagonMapBase(100f, Vector3.zero, 2.5f, 10);
 		MapLoader loader = MapLoader.GetSingleton();
 		for (int id = 0; id < LevelMapInfo.GetSingleton().MapCount; id++)
@@ -68,6 +70,9 @@ public class MapLoaderTests
 					Assert.True(Vector3.Distance(a, b) <= map.InterRingDistanceLong * 1.5f, "map " + id + " path " + p);
 				}
 			}
+			foreach (TowerClassState unlock in loader.GetTowersUnlocked())
+				availability.SetTowerState(unlock.Type, unlock.State);
 		}
+		Assert.DoesNotContain(availability.GetTowerClassStates(), t => t.State == TowerState.Locked);
 	}
 }

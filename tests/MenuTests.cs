@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,35 +12,15 @@ public class MenuTests
 	private const string Select = "Menu1Manager/PanelTowerSelect/";
 
 	/// <summary>
-	/// A fresh run on that data folder (a new empty one if null), as a new process: no objects, the
-	/// kept managers' first-instance flags cleared, saved data reloaded; then the main menu.
+	/// A fresh run on that data folder (a new one if null) with that progress, then the main menu.
 	/// </summary>
-	private static string Boot(string folder = null, string progress = null)
+	private static string Boot(string folder = null, int quickplayEnd = 0, uint points = 0)
 	{
-		if (folder == null)
-		{
-			folder = Path.Combine(Path.GetTempPath(), "menu-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-		}
-		if (progress != null)
-		{
-			File.WriteAllText(Path.Combine(folder, "progress.txt"), progress);
-		}
-		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", folder);
-		EngineHost.Reset();
-		foreach (Type type in new Type[] { typeof(GameManager), typeof(AudioManager) })
-		{
-			type.GetField("m_IsCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		}
-		LevelProgress.GetSingleton().LoadProgressData();
-		TowerAvailability.GetSingleton().LoadTowerData();
+		folder = FreshRun.Start(folder);
+		LevelProgress.GetSingleton().SetQuickplayMapIdEnd(quickplayEnd);
+		LevelProgress.GetSingleton().AddCollectablesForMap(0, points);
 		Commands.Boot();
 		return folder;
-	}
-
-	private static string Progress(int quickplayEnd, int points)
-	{
-		return "{\"NextCampaignMap\":0,\"QuickplayMapIdEnd\":" + quickplayEnd + ",\"TotalCollectables\":" + points + "}";
 	}
 
 	private static void Run(params string[] lines)
@@ -80,10 +57,11 @@ public class MenuTests
 		Assert.Contains("button " + Play + "BtnQuickplay DISABLED", look);
 		Assert.Equal(22, Get<UIScrollList>("Menu0Manager/PanelMapSelect/ListMapSelect").Count);
 
+		// A saved game opens Load Saved only; quick play waits for progress.
 		SaveGameMaster.instance.Save("defaultProfile", 1, "defaultName");
-		Boot(folder, Progress(3, 0));
+		Boot(folder);
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(Play + "BtnLoadSaved"));
-		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(Play + "BtnQuickplay"));
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State(Play + "BtnQuickplay"));
 	}
 
 	[Fact]
@@ -100,7 +78,7 @@ public class MenuTests
 	[Fact]
 	public void QuickPlayRefusesALockedMapAndPlaysAnOpenOne()
 	{
-		Boot(null, Progress(5, 0));
+		Boot(null, 5);
 		const string list = "Menu0Manager/PanelMapSelect/ListMapSelect";
 		Run("press " + Play + "BtnQuickplay", "pick " + list + " 3");
 		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State("Menu0Manager/PanelMapSelect/BtnPlay"));
@@ -138,7 +116,7 @@ public class MenuTests
 	public void ArmoryBuysAnUnlockedTowerOnlyWithEnoughPoints()
 	{
 		uint price = TowerProperties.GetSingleton().GetMarketPrice(TowerClass.Gen_02);
-		Boot(null, Progress(2, (int)price));
+		Boot(null, 2, price);
 		const string armory = "Menu0Manager/PanelArmory/Armory/";
 		Run("press " + Play + "BtnAlmanac", "press Menu0Manager/PanelAlmanac/BtnArmory", "pick " + armory + "ListTowerSelect 1");
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(armory + "BtnBuy"));
@@ -181,7 +159,7 @@ public class MenuTests
 	[Fact]
 	public void CustomisationFillsTheSlotsAndPlaysWithTheChosenTowers()
 	{
-		Boot(null, Progress(4, 0));
+		Boot(null, 4);
 		Run("press " + Play + "BtnQuickplay", "pick Menu0Manager/PanelMapSelect/ListMapSelect 1",
 			"press Menu0Manager/PanelMapSelect/BtnPlay", "wait 1", "press Menu1Manager/PanelOverview/BtnNext");
 		Assert.Equal("Customize", EngineHost.LoadedSceneName);

@@ -25,6 +25,5 @@ public class ObjectPoolTests
 		Assert.False(first.transform.FindChild("Child").gameObject.active);
 		Assert.Equal(2, activated.Count);
 		Assert.Same(first, pool.Spawn());
-		EngineHost.Reset();
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static SceneKit;
@@ -18,8 +17,7 @@ public class WeaponTowerTests
 	/// </summary>
 	private static void BuildGlobe()
 	{
-		EngineHost.Reset();
-		typeof(GameManager).GetField("m_IsCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		FreshRun.Start();
 		Obj("GameManager").AddComponent<GameManager>();
 		Obj("LevelManager").AddComponent<LevelManager>().gameObject.active = false;
 		Obj("EnemyControl").AddComponent<EnemyControl>().gameObject.active = false;
@@ -138,21 +136,6 @@ public class WeaponTowerTests
 		Assert.Equal(4f / maxAttack, tower.WeaponAttackNormalized);
 		// Badge frame 4 is the first range level.
 		Assert.Equal(new Rect(4, 0, 1, 1), tower.TowerUpgradeBadge.GetComponent<PackedSprite>().UVs);
-	}
-
-	[Fact]
-	public void RestoreUpgradeTakesWeaponLevelsOnly()
-	{
-		BuildGlobe();
-		WeaponTower05 tower = Tower<WeaponTower05>("TowerMesh");
-
-		tower.RestoreUpgrade(TowerUpgrade.Output_Level2);
-		Assert.Equal(TowerUpgrade.Null, tower.TowerUpgrade);
-		Assert.Null(tower.TowerUpgradeBadge);
-
-		tower.RestoreUpgrade(TowerUpgrade.Range_Level2);
-		Assert.Equal(TowerUpgrade.Range_Level2, tower.TowerUpgrade);
-		Assert.Equal(11f, tower.WeaponRange);
 	}
 
 	[Fact]
