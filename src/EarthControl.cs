@@ -18,10 +18,9 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
     /// Indexed by TowerClass cast to int, so element order must match the enum values.
     /// </summary>
     public GameObject[] TowerPrefabs = new GameObject[34];
-    // Indexed by the shot ids the weapon towers pass: projectiles 0..1, bullets 0..3, rings 0..1.
     public GameObject[] ProjectilePrefabs = new GameObject[2];
-    public GameObject[] BulletPrefabs = new GameObject[4];
-    public GameObject[] SonicPrefabs = new GameObject[2];
+    public GameObject[] BulletPrefabs = new GameObject[2];
+    public GameObject[] SonicPrefabs = new GameObject[1];
 
     /// <summary>
     /// CountTowersInScene and CountGenesInScene, not the array lengths, decide how many saved

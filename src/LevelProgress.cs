@@ -77,15 +77,11 @@ public class LevelProgress
 	}
 
 	/// <summary>
-	/// Opens quick play up to and including the given map. The range only grows: a lower id
-	/// leaves it as it is.
+	/// Opens quick play up to and including the given map.
 	/// </summary>
 	public void SetQuickplayMapIdEnd(int mapId)
 	{
-		if (mapId > m_QuickplayMapIdEnd)
-		{
-			m_QuickplayMapIdEnd = mapId;
-		}
+		m_QuickplayMapIdEnd = mapId;
 	}
 
 	/// <summary>

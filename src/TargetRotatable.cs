@@ -56,14 +56,6 @@ public class TargetRotatable : ITargetBehaviour
 	{
 		m_TargetPosition = enemy.Position;
 		GetYawAngleAxisWorld(m_TargetPosition, out m_YawAngle, out m_YawAxis);
-		// With no yaw to turn, Update would run no phase and never start shooting, so the pitch
-		// is measured at once, and shooting starts at once when no pitch is needed either.
-		if (m_YawAngle == 0)
-		{
-			GetPitchAngleAxisWorld(m_TargetPosition, out m_PitchAngle, out m_PitchAxis);
-			if (m_PitchAngle == 0)
-				m_Owner.StartShooting();
-		}
 	}
 	protected virtual void FollowTarget()
 	{

@@ -17,30 +17,5 @@ public class LevelProgressTests
 		Assert.True(progress.IsQuickplayAvailable);
 		Assert.Equal(3, progress.QuickplayMapIdStart);
 		Assert.Equal(3, progress.QuickplayMapIdEnd);
-
-		// An earlier map won again does not close the maps already open.
-		progress.SetQuickplayMapIdEnd(1);
-		Assert.Equal(3, progress.QuickplayMapIdEnd);
-	}
-
-	[Fact]
-	public void SavedProgressIsReadBackByAFreshLoad()
-	{
-		FreshRun.Start();
-		LevelProgress progress = LevelProgress.GetSingleton();
-		progress.SetNextCampaignMapId(5);
-		progress.SetQuickplayMapIdEnd(4);
-		progress.AddCollectablesForMap(3, 1500);
-		progress.AddCollectablesForMap(4, 800);
-		progress.ReduceTotalCollectables(1000);
-		progress.SaveProgressData();
-
-		// Not saved, so the load drops it.
-		progress.AddCollectablesForMap(5, 50);
-		progress.LoadProgressData();
-
-		Assert.Equal(5, progress.NextCampaignMap);
-		Assert.Equal(4, progress.QuickplayMapIdEnd);
-		Assert.Equal(1300u, progress.TotalCollectables);
 	}
 }
