@@ -351,6 +351,28 @@ public static class LevelScene
 		GameObject panel = HiddenPanel(root, "Panel_Tutorial").gameObject;
 		Text(panel, "TxtHint");
 		Button(panel, "BtnBack", tutorial, "OnSelectBackBtn");
+		// As the scenes of the first campaign maps set them, a topic a map (seconds after the previous
+		// hint); every other map keeps them off (-1).
+		switch (GameManager.GetSingleton().CurrentMapId)
+		{
+		case 0:
+			tutorial.HintNavigation = 1f;
+			tutorial.HintTowerPlacement = 1f;
+			tutorial.HintMoreTowerPlacement = 1f;
+			break;
+		case 1:
+			tutorial.HintTowerStatDisplay = 1f;
+			tutorial.HintWaveTimeline = 1f;
+			tutorial.HintWaveFastForward = 1f;
+			tutorial.HintGeneratorPlacement = 1f;
+			tutorial.HintGeneratorBehavior = 1f;
+			break;
+		case 2:
+			tutorial.HintCollectCollectable = 1f;
+			tutorial.HintEnemyImmunity = 1f;
+			tutorial.HintTowerUpgrade = 1f;
+			break;
+		}
 	}
 	#endregion
 

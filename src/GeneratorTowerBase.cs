@@ -205,8 +205,8 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 	}
 	
 	/// <summary>
-	/// Cycles Null or Level2 to Level1, and Level1 to Level2. m_CurrentOutput is not changed here,
-	/// so new output only takes effect at the next condition switch.
+	/// Cycles Null or Level2 to Level1, and Level1 to Level2. The next payout pays the new output
+	/// in the current condition.
 	/// </summary>
 	public override void UpgradeOutput()
 	{
@@ -221,6 +221,7 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 			m_TowerUpgrade = TowerUpgrade.Output_Level1;
 			m_MaxOutput = m_OutputUpgrade1;
 		}
+		UpdateCurrentOutput();
 		
 		// Update signal
 		DisplayTowerBadge(m_TowerUpgrade);
@@ -248,8 +249,18 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 		}
 		
 		m_TowerUpgrade = upgrade;
+		UpdateCurrentOutput();
 		
 		DisplayTowerBadge(upgrade);
+	}
+	
+	/// <summary>
+	/// Output for a new m_MaxOutput in the current condition (full, 2/3, 1/3, none), without
+	/// running the condition's effects again.
+	/// </summary>
+	private void UpdateCurrentOutput()
+	{
+		m_CurrentOutput = m_MaxOutput * (Condition.Die - m_Condition) / 3.0f;
 	}
 	
 	// ||||||||||||||||||||||||||||| UNITY MONOBEHAVIOR METHODS ||||||||||||||||||||||||||||

@@ -458,6 +458,10 @@ public class GuiControl : MonoBehaviour, IGameControl {
 		}
 		
 		LevelManager.GetSingleton().PauseGame();
+		// As on a win, the lost level cannot be paused and resumed.
+		if (PauseButton) {
+			PauseButton.SetControlState(UIButton.CONTROL_STATE.DISABLED);
+		}
 		
 		AnalyticsData.GetSingleton().LogLevelFinish(GameManager.GetSingleton().CurrentMapId, LevelEndState.LevelFailed);
 		LevelManager.GetSingleton().UpdateKillCount();

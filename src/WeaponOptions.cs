@@ -10,6 +10,8 @@ public class WeaponOptions : TowerOptionBase
 
     private TowerUpgradeBtn m_UpgradeAttack = null;
     private TowerUpgradeBtn m_UpgradeRange = null;
+    // The range button's cost; m_UpgradeCost is the attack button's.
+    private uint m_RangeUpgradeCost;
 
     /// <summary>
     /// The combined region runs from the attack button's top-left to the range button's
@@ -137,29 +139,29 @@ public class WeaponOptions : TowerOptionBase
 
     private void EnableRangeUpgrade1(TowerClass towerClass)
     {
-        m_UpgradeCost = TowerProperties.GetSingleton().GetUpgradeCost1(towerClass);
+        m_RangeUpgradeCost = TowerProperties.GetSingleton().GetUpgradeCost1(towerClass);
         
-        if(ResourceControl.GetSingleton().HasEnoughResources(m_UpgradeCost))
+        if(ResourceControl.GetSingleton().HasEnoughResources(m_RangeUpgradeCost))
         {
-            m_UpgradeRange.SetLevel1(m_UpgradeCost, new TowerUpgradeDelegate(UpgradeWeaponRange));
+            m_UpgradeRange.SetLevel1(m_RangeUpgradeCost, new TowerUpgradeDelegate(UpgradeWeaponRange));
         }
         else
         {
-            m_UpgradeRange.DisableLevel1(m_UpgradeCost);
+            m_UpgradeRange.DisableLevel1(m_RangeUpgradeCost);
         }
     }
 
     private void EnableRangeUpgrade2(TowerClass towerClass)
     {
-        m_UpgradeCost = TowerProperties.GetSingleton().GetUpgradeCost2(towerClass);
+        m_RangeUpgradeCost = TowerProperties.GetSingleton().GetUpgradeCost2(towerClass);
         
-        if(ResourceControl.GetSingleton().HasEnoughResources(m_UpgradeCost))
+        if(ResourceControl.GetSingleton().HasEnoughResources(m_RangeUpgradeCost))
         {
-            m_UpgradeRange.SetLevel2(m_UpgradeCost, new TowerUpgradeDelegate(UpgradeWeaponRange));
+            m_UpgradeRange.SetLevel2(m_RangeUpgradeCost, new TowerUpgradeDelegate(UpgradeWeaponRange));
         }
         else
         {
-            m_UpgradeRange.DisableLevel2(m_UpgradeCost);
+            m_UpgradeRange.DisableLevel2(m_RangeUpgradeCost);
         }
     }
 
@@ -182,7 +184,7 @@ public class WeaponOptions : TowerOptionBase
     private void UpgradeWeaponRange()
     {
         m_SelectedTower.UpgradeRange();
-        ResourceControl.GetSingleton().ReduceResources(m_UpgradeCost);
+        ResourceControl.GetSingleton().ReduceResources(m_RangeUpgradeCost);
 
         SetUpgrades(m_SelectedTower.TowerClass, m_SelectedTower.TowerUpgrade);
 

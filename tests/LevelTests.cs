@@ -7,7 +7,7 @@ using Xunit;
 /// The in-level jobs, played through the host's scenes and input (taps, drags, keys, button presses).
 /// Campaign maps: 0 has Gen_01 and Weapon_01, 100 resources, one wave of two or three Enemy01 on
 /// path 0 (cells (9,0) to (2,0)) after 10 s, one of them carrying a collectable; 2 has four towers
-/// and three waves.
+/// and three waves; both show tutorial hints at their start; 3 has its first wave after 20 s.
 /// </summary>
 public class LevelTests
 {
@@ -20,8 +20,8 @@ public class LevelTests
 		Commands.Boot();
 	}
 
-	/// <summary>Plays the campaign from the main menu, at that map.</summary>
-	private static void StartCampaign(int map = 0)
+	/// <summary>Opens the campaign from the main menu, at that map.</summary>
+	private static void OpenCampaign(int map)
 	{
 		Boot(map);
 		Run("press Menu0Manager/PanelPlayMode/BtnCampaign");
@@ -29,6 +29,19 @@ public class LevelTests
 		EngineHost.Step();
 		Assert.Equal(LevelMapInfo.GetSingleton().GetMapForMapId(map), GameManager.GetSingleton().MapFile);
 	}
+
+	/// <summary>Plays the campaign at that map, dismissing the tutorial's hints as they come.</summary>
+	private static void StartCampaign(int map = 0)
+	{
+		OpenCampaign(map);
+		while (TutorialOverlay.GetSingleton().TimeDelay > 0f)
+		{
+			Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
+			Run("press " + Tutorial + "/BtnBack");
+		}
+	}
+
+	private const string Tutorial = "TutorialOverlay/Panel_Tutorial";
 
 	private static void Run(string line)
 	{
@@ -184,13 +197,20 @@ public class LevelTests
 		Run("wait 5");
 		Assert.Equal(80u + 6u, Resources);
 		Assert.Equal("86", Commands.Find("GuiControl/StaticControls/UI_DynamicText/TxtResources").GetComponent<SpriteText>().Text);
+
+		// Upgraded to output 4, it pays 4 from the next payout on.
+		Tap(ScreenOf(2, 1));
+		Run("press GuiControl/SubPanels/Panel_GeneratorOptions/Options/BtnUpgradeOutput/Button");
+		Assert.Equal(86u - 30u, Resources);
+		Run("wait 5");
+		Assert.Equal(56u + 4u, Resources);
 	}
 
 	[Fact]
 	public void WaveSpawnsAfterItsDelayAndEnemiesWalkThePath()
 	{
-		StartCampaign();
-		Run("wait 9");
+		StartCampaign(3);
+		Run("wait 19");
 		Assert.Equal(0, EnemyCount);
 
 		Assert.True(RunUntil(() => EnemyCount > 0, 2f));
@@ -237,6 +257,8 @@ public class LevelTests
 		Assert.True(RunUntil(() => IsShowing("GuiControl/SubPanels/PanelGameLost"), 30f));
 		Assert.True(LevelManager.GetSingleton().IsPaused);
 		Assert.Equal(0, LevelProgress.GetSingleton().NextCampaignMap);
+		// The lost level cannot be paused and played on.
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, Commands.Find("GuiControl/StaticControls/PauseButton").GetComponent<UIButton>().controlState);
 
 		Run("press GuiControl/SubPanels/PanelGameLost/BtnRestart");
 		Run("wait 0.2");
@@ -281,11 +303,31 @@ public class LevelTests
 		Assert.Equal(TowerUpgrade.Attack_Level1, TowerOn(3, 1).TowerUpgrade);
 		Assert.Equal(4f / TowerProperties.GetSingleton().MaximumAttack, TowerOn(3, 1).WeaponAttackNormalized);
 
+		// The next attack level charges what its own button shows, not the range button's cost.
+		Assert.Equal("35", Commands.Find("GuiControl/SubPanels/Panel_WeaponOptions/Options/BtnUpgradeAttack/TxtValue").GetComponent<SpriteText>().Text);
+		Run("press GuiControl/SubPanels/Panel_WeaponOptions/Options/BtnUpgradeAttack/Button");
+		Assert.Equal(50u - 35u, Resources);
+
 		Run("press GuiControl/SubPanels/Panel_WeaponOptions/BtnRecycle");
-		Assert.Equal(50u + 3u, Resources);
+		Assert.Equal(15u + 3u, Resources);
 		Assert.Equal(HexagonMap.RegionType.Towerable, RegionType(3, 1));
 		Assert.Null(TowerOn(3, 1));
 		Assert.False(IsShowing("GuiControl/SubPanels/Panel_WeaponOptions"));
+	}
+
+	[Fact]
+	public void TutorialHintPausesTheLevelUntilBackThenTheNextFollows()
+	{
+		OpenCampaign(0);
+		Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
+		Assert.StartsWith("Drag on the screen", Commands.Find(Tutorial + "/TxtHint").GetComponent<SpriteText>().Text);
+		Assert.True(LevelManager.GetSingleton().IsPaused);
+
+		Run("press " + Tutorial + "/BtnBack");
+		Assert.False(IsShowing(Tutorial));
+		Assert.False(LevelManager.GetSingleton().IsPaused);
+		Assert.True(RunUntil(() => IsShowing(Tutorial), 1f));
+		Assert.StartsWith("Hit the weapon tower button", Commands.Find(Tutorial + "/TxtHint").GetComponent<SpriteText>().Text);
 	}
 
 	[Fact]
