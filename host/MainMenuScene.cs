@@ -53,6 +53,9 @@ public static class MainMenuScene
 		Button(p, "BtnBack", menu, "OnSelectQuickPlayBackBtn");
 		menu.LItemMapselect = ListItem("LItemMapselect");
 		Sprite(menu.LItemMapselect, "MapIcon", 23);
+		// No purchase code exists: the buy button is only shown or hidden.
+		menu.ButtonBuyGame = Add<UIButton>(p, "ButtonBuyGame").gameObject;
+		menu.ButtonBuyGame.active = false;
 
 		p = menu.PanelWarning.gameObject;
 		Button(p, "BtnYes", menu, "OnSelectWarningYesBtn");
@@ -72,10 +75,6 @@ public static class MainMenuScene
 		BuildTowerAlmanac(menu.PanelAlmanacTowers, menu.PanelAlmanac, towerItem, towers);
 		menu.TowerArmory = BuildArmory(menu.PanelArmory, menu.PanelAlmanac, towerItem, towers);
 
-		// No purchase code exists: the buy button is only shown or hidden. It sits outside the
-		// panels, as a panel brought in activates all its children.
-		menu.ButtonBuyGame = Add<UIButton>(root, "ButtonBuyGame").gameObject;
-		menu.ButtonBuyGame.active = false;
 		StartPanels(panels, menu.PanelPlayMode);
 	}
 

@@ -265,6 +265,14 @@ public class Menu1Manager : MonoBehaviour
 			if (isUpdating == true && IsButtonAlreadySelected(towerType) == true)
 			{
 				towerChoose.DisableButton();
+				// The slot holding this tower follows it to its new position, which RemoveTower enables.
+				foreach (TowerIconSelect towerIcon in m_SelectedTowers)
+				{
+					if (!towerIcon.IsEmpty && towerIcon.Class == towerType)
+					{
+						towerIcon.SetIcon(m_AvailableTowers.Count, towerType);
+					}
+				}
 			}
 			
 			m_AvailableTowers.Add(towerChoose);
@@ -305,7 +313,8 @@ public class Menu1Manager : MonoBehaviour
 	{
 		foreach (TowerIconSelect towerIcon in m_SelectedTowers)
 		{
-			if(towerIcon.Class == towerClass)
+			// An emptied slot keeps the class it held.
+			if(!towerIcon.IsEmpty && towerIcon.Class == towerClass)
 			{
 				return true;
 			}

@@ -82,13 +82,17 @@ public class MenuTests
 		const string list = "Menu0Manager/PanelMapSelect/ListMapSelect";
 		Run("press " + Play + "BtnQuickplay", "pick " + list + " 3");
 		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State("Menu0Manager/PanelMapSelect/BtnPlay"));
-		Assert.True(Commands.Find("Menu0Manager/ButtonBuyGame").active);
+		Assert.Contains("button Menu0Manager/PanelMapSelect/ButtonBuyGame", Commands.Look());
 		Run("press Menu0Manager/PanelMapSelect/BtnPlay");
 		Assert.Equal("MainMenu", EngineHost.LoadedSceneName);
+		// Back on the play-mode panel, the buy button goes with the map list.
+		Run("press Menu0Manager/PanelMapSelect/BtnBack");
+		Assert.DoesNotContain("ButtonBuyGame", Commands.Look());
+		Run("press " + Play + "BtnQuickplay");
 
 		Run("pick " + list + " 0");
 		Assert.Equal("Level 1 of 22", Get<SpriteText>("Menu0Manager/PanelMapSelect/TextMapdata").Text);
-		Assert.False(Commands.Find("Menu0Manager/ButtonBuyGame").active);
+		Assert.False(Commands.Find("Menu0Manager/PanelMapSelect/ButtonBuyGame").active);
 		Run("press Menu0Manager/PanelMapSelect/BtnPlay", "wait 1");
 		Assert.Equal("Level", EngineHost.LoadedSceneName);
 		Assert.Equal(3, GameManager.GetSingleton().CurrentMapId);
@@ -159,19 +163,27 @@ public class MenuTests
 	[Fact]
 	public void CustomisationFillsTheSlotsAndPlaysWithTheChosenTowers()
 	{
-		Boot(null, 4);
+		Boot(null, 4, TowerProperties.GetSingleton().GetMarketPrice(TowerClass.Gen_02));
 		Run("press " + Play + "BtnQuickplay", "pick Menu0Manager/PanelMapSelect/ListMapSelect 1",
 			"press Menu0Manager/PanelMapSelect/BtnPlay", "wait 1", "press Menu1Manager/PanelOverview/BtnNext");
 		Assert.Equal("Customize", EngineHost.LoadedSceneName);
 
 		// Map 4 has three slots; grid cell N is tower class N, four to a row.
-		Run("press " + Select + "ListTowers/#0/Column1/Button", "press " + Select + "ListTowers/#1/Column1/Button");
-		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State(Select + "BtnPlay"));
-		Run("press " + Select + "ListTowers/#1/Column2/Button");
+		Run("press " + Select + "ListTowers/#0/Column1/Button", "press " + Select + "ListTowers/#1/Column1/Button",
+			"press " + Select + "ListTowers/#1/Column3/Button");
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(Select + "BtnPlay"));
-		Run("press " + Select + "SelectedTowers/Slot1/Button");
+		Run("press " + Select + "SelectedTowers/Slot2/Button");
 		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State(Select + "BtnPlay"));
+		// Bought in the Armory, Gen_02 comes before the towers in the slots; Weapon_03, removed, stays free.
+		Run("press " + Select + "BtnAlmanac", "press Menu1Manager/PanelAlmanac/BtnArmory",
+			"pick Menu1Manager/PanelArmory/Armory/ListTowerSelect 1", "press Menu1Manager/PanelArmory/Armory/BtnBuy",
+			"press Menu1Manager/PanelArmory/Armory/BtnBack", "press Menu1Manager/PanelAlmanac/BtnBack");
+		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(Select + "ListTowers/#1/Column3/Button"));
+		Run("press " + Select + "ListTowers/#1/Column2/Button");
+		// Removing Weapon_01 from its slot enables its own button and no other.
+		Run("press " + Select + "SelectedTowers/Slot1/Button");
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, State(Select + "ListTowers/#1/Column1/Button"));
+		Assert.Equal(UIButton.CONTROL_STATE.DISABLED, State(Select + "ListTowers/#0/Column1/Button"));
 
 		Run("press " + Select + "ListTowers/#1/Column3/Button", "press " + Select + "BtnPlay", "wait 1");
 		Assert.Equal("Level", EngineHost.LoadedSceneName);
