@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The in-level jobs, played through the host's scenes and input (taps, drags, keys, button presses).
-/// Campaign maps: 0 has Gen_01 and Weapon_01, 100 resources, one wave of two or three Enemy01 on
-/// path 0 (cells (9,0) to (2,0)) after 10 s, one of them carrying a collectable; 2 has four towers
+/// Campaign maps: 0 has Gen_01 and Weapon_01, 100 resources, one wave of three or four Enemy01 on
+/// path 0 (cells (9,0) to (2,0)) after 10 s, two of them carrying a collectable; 2 has four towers
 /// and three waves; both show tutorial hints at their start; 3 has its first wave after 20 s.
 /// </summary>
 public class LevelTests

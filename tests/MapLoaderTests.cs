@@ -26,7 +26,7 @@ public class MapLoaderTests
 
 		Assert.Equal(3, loader.GetEnemyWaves().Count);
 		Assert.Equal(new List<int> { 0, 1, 2, 3 }, loader.GetEnemyTypes());
-		Assert.Equal(1, loader.TotalCollectables);
+		Assert.Equal(9, loader.TotalCollectables);
 	}
 
 	[Fact]
@@ -53,9 +53,19 @@ public class MapLoaderTests
 		TowerAvailability availability = TowerAvailability.GetSingleton();
 		HexagonMap.HexagonMapBase map = new HexagonMap.HexagonMapBase(100f, Vector3.zero, 2.5f, 10);
 		MapLoader loader = MapLoader.GetSingleton();
+		int collectablesToMap3 = 0;
 		for (int id = 0; id < LevelMapInfo.GetSingleton().MapCount; id++)
 		{
 			Assert.True(loader.LoadMapData(LevelMapInfo.GetSingleton().GetMapForMapId(id)), "map " + id);
+			collectablesToMap3 += id <= 3 ? loader.TotalCollectables : 0;
+			// A group's first Collectables members carry one, so each counted one spawns only if
+			// the group never rolls fewer members than that.
+			foreach (EnemyWave wave in loader.GetEnemyWaves())
+			{
+				EnemyWaveGroup group;
+				while ((group = wave.GetNextSubItem()) != null)
+					Assert.True(group.Collectables <= group.MinCount, "map " + id);
+			}
 			for (int p = 0; p < loader.GetEnemyPathCount(); p++)
 			{
 				List<HexagonMap.HexaCell> cells = new List<HexagonMap.HexaCell>(loader.GetEnemyPath(p));
@@ -74,5 +84,8 @@ public class MapLoaderTests
 				availability.SetTowerState(unlock.Type, unlock.State);
 		}
 		Assert.DoesNotContain(availability.GetTowerClassStates(), t => t.State == TowerState.Locked);
+		// Picking up every drop (50 points each, EnemyControl.CollectAmount) pays for a 1000-point
+		// Armory tower by the end of map 3.
+		Assert.True(collectablesToMap3 * 50 >= 1000);
 	}
 }
