@@ -477,6 +477,12 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 				{
                 	m_EntryPortal.ClosePortal();
 				}
+				
+				// The last wave's enemies may all be gone before its last delay ended.
+				if( m_IsNoMoreWaves && m_ActiveEnemies.Count == 0 )
+				{
+					StartCoroutine(OnLastEnemyKilled());
+				}
         }
 
 		// Fires once per wave because LoadNextWave clears the flag; with PortalSpawnEarly at 3, a

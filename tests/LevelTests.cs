@@ -290,6 +290,21 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void LastWaveKilledWhileItsLastDelayStillRunsWinsToo()
+	{
+		StartCampaign();
+		// Each enemy is hit dead as it spawns, so the last one is gone within its own 2-3.5 s delay.
+		Assert.True(RunUntil(() =>
+		{
+			foreach (IEnemy enemy in EnemyControl.GetSingleton().GetActiveEnemyList())
+				enemy.DamageEnemy(100f, FireClass.Laser);
+			return IsShowing("GuiControl/SubPanels/PanelGameWon");
+		}, 40f));
+		LevelProgress.GetSingleton().LoadProgressData();
+		Assert.Equal(1, LevelProgress.GetSingleton().NextCampaignMap);
+	}
+
+	[Fact]
 	public void TappingATowerOpensItsOptionsWhereUpgradeAndRecycleWork()
 	{
 		StartCampaign();
