@@ -477,12 +477,6 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 				{
                 	m_EntryPortal.ClosePortal();
 				}
-				
-				// The last wave's enemies may all be gone before its last delay ended.
-				if( m_IsNoMoreWaves && m_ActiveEnemies.Count == 0 )
-				{
-					StartCoroutine(OnLastEnemyKilled());
-				}
         }
 
 		// Fires once per wave because LoadNextWave clears the flag; with PortalSpawnEarly at 3, a
@@ -741,6 +735,13 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 		else
 		{
 			m_IsNoMoreWaves = true;
+			
+			// The last wave's enemies may all be gone before its last delay ended, also in a
+			// game saved then and loaded.
+			if( m_ActiveEnemies.Count == 0 )
+			{
+				StartCoroutine(OnLastEnemyKilled());
+			}
 		}
 	}
 	

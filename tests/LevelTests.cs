@@ -428,4 +428,29 @@ public class LevelTests
 		Assert.False(ResourceControl.GetSingleton().IsBatteryUntouched);
 		Assert.Equal(4, HudButtonCount());
 	}
+
+	[Fact]
+	public void GameSavedInTheLastDelayWithNoEnemyLeftIsWonOnceLoaded()
+	{
+		StartCampaign();
+		// Each enemy is hit dead as it spawns and the game saved and loaded; the save after the
+		// last one falls in that member's own 2-3.5 s delay, with nothing left to spawn.
+		const string won = "GuiControl/SubPanels/PanelGameWon";
+		for (int kills = 0; RunUntil(() => EnemyCount > 0 || IsShowing(won), 20f) && !IsShowing(won); kills++)
+		{
+			Assert.True(kills < 4);
+			foreach (IEnemy enemy in EnemyControl.GetSingleton().GetActiveEnemyList().ToArray())
+				enemy.DamageEnemy(100f, FireClass.Laser);
+			Assert.True(RunUntil(() => EnemyCount == 0, 1f));
+			Run("press GuiControl/StaticControls/PauseButton");
+			Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
+			Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+			// The last hint comes back with the loaded game.
+			Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
+			Run("press " + Tutorial + "/BtnBack");
+		}
+		Assert.True(IsShowing(won));
+		LevelProgress.GetSingleton().LoadProgressData();
+		Assert.Equal(1, LevelProgress.GetSingleton().NextCampaignMap);
+	}
 }
