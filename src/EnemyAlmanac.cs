@@ -208,6 +208,7 @@ public class EnemyAlmanac : MonoBehaviour {
 
   public void OnAlmanacPanelDismissed(EZTransition ezTransition) {
     DeactivateElements();
+    m_CurrentId = -1;
     ResetValues();
     m_ListAliens.ScrollListTo(0.0f);
   }

@@ -199,6 +199,7 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 		m_AttackPathIndex = attackPathIndex;
 		// This depends on m_PathIndex, which is set in Initialize, so Initialize must run first.
 		m_AttackPath = ResourceControl.GetSingleton().GetPathToAttackPoint(attackPathStart, m_PathIndex);
+		LevelPathHeight(m_AttackPath);
 	}
 	#endregion
 	
@@ -593,7 +594,7 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 			}
 			if(m_HaloObject != null)
 			{
-				EnemyControl.GetSingleton().DestroyHaloObject(m_HaloObject);
+				DestroyHalo();
 			}
 			m_IsAlive = false;
 			StopAnim();

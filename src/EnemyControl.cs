@@ -289,12 +289,12 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 			WaveEnemyDelayTillNext = new float[count];
 			WaveEnemyHasCollectables = new bool[count];
 			
+			// The live wave queue is read, not emptied, so play can go on after saving; the
+			// members are re-queued from these arrays by LoadOngoingWave on load.
+			WaveMember[] waveMembers = m_EnemyWave.ToArray();
 			for(int i=0; i<count; i++ )
 			{
-				// Dequeuing here empties the live wave queue, so saving mid-wave leaves nothing to
-				// spawn afterwards; the members survive only in these arrays and are re-queued by
-				// LoadOngoingWave on load.
-				WaveMember enemy = m_EnemyWave.Dequeue();
+				WaveMember enemy = waveMembers[i];
 				
 				WaveEnemyClasses[i] = enemy.EnemyClass;
 				WaveEnemyPathIds[i] = enemy.PathIndex;
@@ -351,6 +351,7 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 				
 				if( lastPathIndex != m_EnemyPathId )
 				{
+					m_EnemyCurrentPath = new List<Vector3>();
 					EarthControl.GetSingleton().GetEnemyPathPositions(ref m_EnemyCurrentPath, m_EnemyPathId);
 					lastPathIndex = m_EnemyPathId;
 				}
@@ -887,8 +888,8 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 			if( m_WaypointSprites.Count > 0 )
 			{
 				HexagonMap.HexagonRegion region;
-				// Only sprites placed on a region advance itemIndex, so a cell with no region is
-				// skipped and the next sprite is placed at the following cell.
+				// A cell with no region is skipped: where there are more sprites than cells it takes
+				// none, otherwise the sprite at its index stays where it was.
 				if( m_WaypointSprites.Count < enemyPath.Count )
 				{
 					// putting up where it is stored so far, items are created
@@ -902,8 +903,8 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 							obj.transform.rotation = region.Orientation;
 							// play regular animation
 							item.PlayAnim(0);
-							itemIndex++;
 						}
+						itemIndex++;
 					}
 					
 					// rest of the enemyPath needs creating

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using Xunit;
@@ -305,6 +306,30 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void SlowedEnemyKilledGivesItsHaloBackOnce()
+	{
+		StartCampaign();
+		Assert.True(RunUntil(() => EnemyCount >= 3, 30f));
+		IEnemy[] enemies = EnemyControl.GetSingleton().GetActiveEnemyList().ToArray();
+		// Three slows take the three pooled halos; the first enemy dies wearing its halo and the
+		// slows of the two others run out.
+		enemies[0].DamageEnemy(60f, FireClass.Immobilize);
+		enemies[1].DamageEnemy(1f, FireClass.Immobilize);
+		enemies[2].DamageEnemy(1f, FireClass.Immobilize);
+		enemies[0].DamageEnemy(100f, FireClass.Laser);
+		Run("wait 1.5");
+
+		// Slowed again, each of the two wears a halo of its own.
+		enemies[1].DamageEnemy(60f, FireClass.Immobilize);
+		enemies[2].DamageEnemy(60f, FireClass.Immobilize);
+		int halos = 0;
+		foreach (PackedSprite sprite in UnityEngine.Object.FindObjectsOfType(typeof(PackedSprite)))
+			if (sprite.gameObject.active && sprite.name == "Halo(Clone)")
+				halos++;
+		Assert.Equal(2, halos);
+	}
+
+	[Fact]
 	public void TappingATowerOpensItsOptionsWhereUpgradeAndRecycleWork()
 	{
 		StartCampaign();
@@ -427,6 +452,31 @@ public class LevelTests
 		Assert.True(Vector3.Distance(enemyAt, EnemyControl.GetSingleton().GetActiveEnemyList()[0].Position) < 0.5f);
 		Assert.False(ResourceControl.GetSingleton().IsBatteryUntouched);
 		Assert.Equal(4, HudButtonCount());
+	}
+
+	[Fact]
+	public void EnemiesOnTwoPathsAreLoadedOnTheirOwnPaths()
+	{
+		// Map 13 has four tower slots; its first wave sends one enemy on path 0, then others on path 1.
+		Boot(13);
+		Run("press Menu0Manager/PanelPlayMode/BtnCampaign");
+		Assert.True(RunUntil(() => EngineHost.LoadedSceneName == "Customize", 5f));
+		Run("press Menu1Manager/PanelOverview/BtnNext");
+		foreach (string cell in new string[] { "#0/Column1", "#1/Column1", "#1/Column2", "#1/Column3" })
+			Run("press Menu1Manager/PanelTowerSelect/ListTowers/" + cell + "/Button");
+		Run("press Menu1Manager/PanelTowerSelect/BtnPlay");
+		Assert.True(RunUntil(() => EnemyCount == 3, 40f));
+		Run("press GuiControl/StaticControls/PauseButton");
+		List<Vector3> saved = EnemyControl.GetSingleton().GetActiveEnemyList().ConvertAll(enemy => enemy.Position);
+		Assert.Contains(EnemyControl.GetSingleton().GetActiveEnemyList(), enemy => ((EnemyBase)enemy).PathIndex == 1);
+
+		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
+		Commands.Find("Menu0Manager/PanelPlayMode/BtnLoadSaved").GetComponent<UIButton>().Press();
+		Assert.True(RunUntil(() => EngineHost.LoadedSceneName == "Level", 5f));
+		// Pressed without the host's settling time, a tenth of a second on from where they were saved.
+		Run("wait 0.1");
+		for (int i = 0; i < saved.Count; i++)
+			Assert.True(Vector3.Distance(saved[i], EnemyControl.GetSingleton().GetActiveEnemyList()[i].Position) < 0.5f);
 	}
 
 	[Fact]
