@@ -140,7 +140,8 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 	public virtual void Destroy()
 	{
 		m_IsDestroyed = true;
-		StartCoroutine(StopAudio());
+		if (m_AudioSource != null)
+			StartCoroutine(StopAudio());
 	}
 	
 	/// <summary>
@@ -191,7 +192,7 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 			}
 		}
 		
-		if (m_AudioSource != null)
+		if (m_AudioSource != null && !m_IsDestroyed)
 		{
 			// Resume playing audio source
 			m_AudioSource.Play();

@@ -38,6 +38,8 @@ public class ProjectileData
 		float initVelocity;
 		if (CalculateLaunchAngleVelocity(range, peak, out radElevation, out initVelocity))
 		{
+			m_Range 			= range;
+			m_DegElevation 		= radElevation * Mathf.Rad2Deg;
 			m_DirHorizontal 	= end - start;
 			m_DirHorizontal.Normalize();
 			float velocityHorizontal 	= Mathf.Cos(radElevation) * initVelocity;

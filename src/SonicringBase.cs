@@ -35,7 +35,7 @@ public abstract class SonicringBase : MonoBehaviour {
 			Vector3 finalPos = Vector3.Lerp(originPos, targetPos, m_Speed * Time.deltaTime);
 			
 			// Check if it's close enough and damage the enemy
-			if(Vector3.Distance(finalPos, originPos) < 0.1f) {
+			if(Vector3.Distance(finalPos, targetPos) < 0.1f) {
 				ContactEnemy();
 				
 			// Else just move towards it

@@ -56,6 +56,9 @@ public class TargetRotatable : ITargetBehaviour
 	{
 		m_TargetPosition = enemy.Position;
 		GetYawAngleAxisWorld(m_TargetPosition, out m_YawAngle, out m_YawAxis);
+		// With no yaw to turn, the yaw phase ends at once, so that the pitch is measured.
+		if (m_YawAngle == 0)
+			UpdateYaw();
 	}
 	protected virtual void FollowTarget()
 	{
@@ -85,8 +88,10 @@ public class TargetRotatable : ITargetBehaviour
 		if (m_YawAngle == 0)
 		{
 			// When the target is straight along the turret, the cross product is zero, so the axis
-			// and the angle are both zero.
+			// and the angle are both zero, and shooting starts at once.
 			GetPitchAngleAxisWorld(m_TargetPosition, out m_PitchAngle, out m_PitchAxis);
+			if (m_PitchAngle == 0)
+				m_Owner.StartShooting();
 		}
 	}
 	protected virtual void UpdatePitch()

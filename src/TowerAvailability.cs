@@ -285,7 +285,7 @@ public class TowerAvailability
 	}
 	
 	/// <summary>
-	/// Returns true when the fire class has no towers in the list at all.
+	/// Returns true when every tower of the fire class in the list has been bought (Sold).
 	/// </summary>
 	public bool IsAllWeaponsBoughtForFireClass(FireClass fireClass)
 	{

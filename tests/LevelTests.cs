@@ -204,6 +204,16 @@ public class LevelTests
 		Assert.Equal(86u - 30u, Resources);
 		Run("wait 5");
 		Assert.Equal(56u + 4u, Resources);
+
+		// Saved and loaded, the upgrade is restored with its output.
+		Run("press GuiControl/StaticControls/PauseButton");
+		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
+		Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+		Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
+		Run("press " + Tutorial + "/BtnBack");
+		uint loaded = Resources;
+		Run("wait 5");
+		Assert.Equal(loaded + 4u, Resources);
 	}
 
 	[Fact]

@@ -13,7 +13,7 @@ public class WeaponTowerTests
 	/// <summary>
 	/// GameManager (the selected towers, none), LevelManager and EnemyControl (only their Awake is
 	/// needed, so they are switched off before a LevelManager Start would start a whole level) and
-	/// an initialized EarthControl with blank tiles and one shell and one bullet.
+	/// an initialized EarthControl with blank tiles and one shell, one bullet and one sonic ring.
 	/// </summary>
 	private static void BuildGlobe()
 	{
@@ -48,7 +48,10 @@ public class WeaponTowerTests
 		Add<AudioSource>(shell, "AudioExplode");
 		earth.ProjectilePrefabs = new GameObject[] { shell };
 		earth.BulletPrefabs = new GameObject[] { bullet };
-		earth.SonicPrefabs = new GameObject[0];
+		GameObject ring = Prefab("SonicRing1");
+		ring.AddComponent<SonicRing1>();
+		Frames(ring.AddComponent<PackedSprite>(), 4, 2);
+		earth.SonicPrefabs = new GameObject[] { ring };
 		earth.InitializeNew();
 	}
 
@@ -116,6 +119,48 @@ public class WeaponTowerTests
 				bullets.Add(go);
 		Assert.NotEmpty(bullets);
 		Assert.All(bullets, b => Assert.False(b.active));
+	}
+
+	[Fact]
+	public void TurretTowerFiresAtAnEnemyLevelWithItsTurret()
+	{
+		BuildGlobe();
+		WeaponTower02 tower = Tower<WeaponTower02>("TurretBase", "Turret");
+		Transform turret = tower.transform.FindChild("Turret");
+		// To the turret's side and level with it: a yaw turn and no pitch.
+		Enemy01 enemy = Enemy(turret.position + turret.rotation * new Vector3(4f, 0f, 0f));
+
+		EngineHost.Run(2f);
+		Assert.True(enemy.Health < 10f);
+	}
+
+	[Fact]
+	public void SonicRingHitsOnlyWhenItReachesItsTargetAlsoAtAHighFrameRate()
+	{
+		BuildGlobe();
+		WeaponTower08 tower = Tower<WeaponTower08>("TurretBase", "Turret");
+		Enemy01 enemy = Enemy(tower.Position + new Vector3(4f, 1f, 0f));
+		float frameStep = EngineHost.FrameStep;
+		SonicRing1 ring = null;
+		try
+		{
+			// 240 frames a second: each frame the ring covers a sixth of the gap left.
+			EngineHost.FrameStep = 1f / 240f;
+			for (int frame = 0; frame < 2000 && enemy.Health == 10f; ++frame)
+			{
+				EngineHost.Step();
+				Object[] flying = Object.FindObjectsOfType(typeof(SonicRing1));
+				if (ring == null && flying.Length > 0)
+					ring = (SonicRing1)flying[0];
+			}
+		}
+		finally
+		{
+			EngineHost.FrameStep = frameStep;
+		}
+		Assert.True(enemy.Health < 10f);
+		// Back in its pool, the first ring stays where it hit.
+		Assert.True(Vector3.Distance(ring.transform.position, enemy.Position) < 0.2f);
 	}
 
 	[Fact]
