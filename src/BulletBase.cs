@@ -41,7 +41,7 @@ public abstract class BulletBase : MonoBehaviour {
 			Vector3 finalPos = Vector3.Lerp(originPos, targetPos, m_Speed * Time.deltaTime);
 			
 			// Check if it's close enough and damage the enemy
-			if(Vector3.Distance(finalPos, originPos) < 0.1f) {
+			if(Vector3.Distance(finalPos, targetPos) < 0.1f) {
 				Explode();
 				
 			// Else just move towards it

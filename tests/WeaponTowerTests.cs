@@ -82,6 +82,33 @@ public class WeaponTowerTests
 		EnemyControl.GetSingleton().GetActiveEnemyList().Add(enemy);
 		return enemy;
 	}
+
+	/// <summary>
+	/// Runs at 240 frames a second, where a shot covers a sixth of the gap left each frame, until
+	/// the first shot hurts the enemy; returns how far from the enemy that shot then was.
+	/// </summary>
+	private static float ShotDistanceAtHit<TShot>(Enemy01 enemy) where TShot : Component
+	{
+		float frameStep = EngineHost.FrameStep;
+		TShot shot = null;
+		try
+		{
+			EngineHost.FrameStep = 1f / 240f;
+			for (int frame = 0; frame < 2000 && enemy.Health == 10f; ++frame)
+			{
+				EngineHost.Step();
+				Object[] flying = Object.FindObjectsOfType(typeof(TShot));
+				if (shot == null && flying.Length > 0)
+					shot = (TShot)flying[0];
+			}
+		}
+		finally
+		{
+			EngineHost.FrameStep = frameStep;
+		}
+		Assert.True(enemy.Health < 10f);
+		return Vector3.Distance(shot.transform.position, enemy.Position);
+	}
 	#endregion
 
 	[Fact]
@@ -135,32 +162,15 @@ public class WeaponTowerTests
 	}
 
 	[Fact]
-	public void SonicRingHitsOnlyWhenItReachesItsTargetAlsoAtAHighFrameRate()
+	public void BulletsAndSonicRingsHitOnlyOnReachingTheirTargetAlsoAtAHighFrameRate()
 	{
 		BuildGlobe();
-		WeaponTower08 tower = Tower<WeaponTower08>("TurretBase", "Turret");
-		Enemy01 enemy = Enemy(tower.Position + new Vector3(4f, 1f, 0f));
-		float frameStep = EngineHost.FrameStep;
-		SonicRing1 ring = null;
-		try
-		{
-			// 240 frames a second: each frame the ring covers a sixth of the gap left.
-			EngineHost.FrameStep = 1f / 240f;
-			for (int frame = 0; frame < 2000 && enemy.Health == 10f; ++frame)
-			{
-				EngineHost.Step();
-				Object[] flying = Object.FindObjectsOfType(typeof(SonicRing1));
-				if (ring == null && flying.Length > 0)
-					ring = (SonicRing1)flying[0];
-			}
-		}
-		finally
-		{
-			EngineHost.FrameStep = frameStep;
-		}
-		Assert.True(enemy.Health < 10f);
-		// Back in its pool, the first ring stays where it hit.
-		Assert.True(Vector3.Distance(ring.transform.position, enemy.Position) < 0.2f);
+		WeaponTower06 bulletTower = Tower<WeaponTower06>("TurretBase", "Turret");
+		Assert.True(ShotDistanceAtHit<BulletFire>(Enemy(bulletTower.Position + new Vector3(4f, 1f, 0f))) < 0.2f);
+
+		BuildGlobe();
+		WeaponTower08 ringTower = Tower<WeaponTower08>("TurretBase", "Turret");
+		Assert.True(ShotDistanceAtHit<SonicRing1>(Enemy(ringTower.Position + new Vector3(4f, 1f, 0f))) < 0.2f);
 	}
 
 	[Fact]
