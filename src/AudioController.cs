@@ -63,8 +63,8 @@ public class AudioController
 			}
 		}
 		else if(m_CurrentState == AudioState.FadeOut) {
-			// Fade-out counts the same timer back down, so volume falls from 1 to 0 over the
-			// duration regardless of MaxVolume.
+			// Fade-out counts the same timer back down, so volume falls from where it was at the
+			// rate of 1 per duration, regardless of MaxVolume.
 			m_FadeTime -= deltaTime;
 			float volume = m_FadeTime / m_FadeDuration;
 			m_AudioSource.volume = volume;
@@ -86,9 +86,9 @@ public class AudioController
 	
 	public void FadeOut(float fadeDuration)
 	{
-		// Starting the timer at the full duration makes the first fade-out volume 1, not the
-		// current volume.
-		m_FadeTime = fadeDuration;
+		// Starting the timer at the current volume's share of the duration makes the fade-out
+		// start from that volume, also during a fade-in.
+		m_FadeTime = m_AudioSource.volume * fadeDuration;
 		m_FadeDuration = fadeDuration;
 		m_CurrentState = AudioState.FadeOut;
 	}

@@ -209,7 +209,7 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
                 float currLife = currGenerator.CurrentLife;
 
                 // Packs the cell indices into x and y and the remaining life into z; on restore
-                // only z is read.
+                // x and y find the generator that z belongs to.
                 GenesOnScene[i] = new Vector3(latitude, longitude, currLife);
             }
         }
@@ -241,10 +241,13 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
             Vector3 info = GenesOnScene[i];
             float currLife = info.z;
 
-            // Pairs each saved life with a generator by position: both lists append and remove in
-            // tower order, so index i matches only if every generator tower was restored.
-            GeneratorTowerBase generator = m_GeneratorList[i];
-            generator.SetStartLife(currLife);
+            // Pairs each saved life with the generator on the saved cell, so a generator tower
+            // that was not restored leaves the others their own lives.
+            foreach (GeneratorTowerBase generator in m_GeneratorList)
+            {
+                if (generator.Cell.Latitude == (int)info.x && generator.Cell.Longitude == (int)info.y)
+                    generator.SetStartLife(currLife);
+            }
         }
 
         // Check that number of genes serialized is same as generators instantiated.

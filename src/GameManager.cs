@@ -84,6 +84,7 @@ public class GameManager : MonoBehaviour {
 		else 
 		{	
 			Destroy(gameObject);
+			return;
 		}
 
 		// Creates a profile if it does not exist

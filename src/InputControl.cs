@@ -132,10 +132,6 @@ public class InputControl : MonoBehaviour, IGameControl, IPausable
             }
         }
 
-        // Reset every frame. Only a Moved touch during placement sets it, so FixedUpdate moves the
-        // placeholder only while the finger moves.
-        m_IsPlacingObject = false;
-
         if (Input.touchCount > 0)
         {
             // Only the first touch is read, and extra fingers are ignored.
@@ -192,7 +188,7 @@ public class InputControl : MonoBehaviour, IGameControl, IPausable
                     // Distance is measured from the touch start, not the last drag point. Once a
                     // finger is 9 px from where it began, every later move rotates, however small.
                     float deltaDrag = Vector3.Distance(m_TouchStart, m_DragEnd);
-                    if(deltaDrag > DragThreshold)
+                    if(m_IsDrag || deltaDrag > DragThreshold)
                     {
                         RotateRelativeToDrag();
 
@@ -245,6 +241,9 @@ public class InputControl : MonoBehaviour, IGameControl, IPausable
     {
         if(m_IsPlacingObject)
         {
+            // Only a Moved touch during placement sets it. It is cleared here, not every Update,
+            // so a move on a frame without a physics step still reaches the placeholder.
+            m_IsPlacingObject = false;
             Vector3 posSurface;
             if(GetScreenToSurfaceHitPosition(m_TouchPoint, out posSurface))
             {

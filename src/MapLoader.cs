@@ -235,7 +235,7 @@ public class MapLoader
 	private bool ParseMapData(Hashtable table)
 	{
 		// Get initial resource value.
-		if( !uint.TryParse(table["ResourceCount"].ToString(), out m_InitialResourceCount) )
+		if( table["ResourceCount"] == null || !uint.TryParse(table["ResourceCount"].ToString(), out m_InitialResourceCount) )
 		{
 			LogParsingError("Error loading 'ResourceCount'.");
 			return false;
@@ -286,6 +286,11 @@ public class MapLoader
 			for(int i = 0; i < towerUnlocks.Count; i++)
 			{
 				Hashtable unlocks = towerUnlocks[i] as Hashtable;
+				if(unlocks == null || unlocks["Class"] == null || unlocks["State"] == null)
+				{
+					LogParsingError("Invalid 'TowerUnlocks' entry.");
+					return false;
+				}
 				string towerStr = unlocks["Class"].ToString();
 				string stateStr = unlocks["State"].ToString();
 				TowerClass tower = TowerProperties.GetSingleton().GetTowerClassForString(towerStr);

@@ -11,6 +11,9 @@ public class MapOverview : MonoBehaviour
     public void SetFrameForMapId(int mapId)
     {
         GameObject mapObject;
+        // Hides the sheet an earlier call showed, so only this map's preview is visible.
+        if (m_MapSprite != null)
+            m_MapSprite.gameObject.active = false;
         if (mapId < 11)
         {
             mapObject = transform.FindChild("MapSet1").gameObject;

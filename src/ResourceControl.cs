@@ -146,6 +146,12 @@ public partial class ResourceControl : MonoBehaviour, IGameControl
 
         public void RestoreBatteryLevel(float level)
         {
+            // Steps down through each threshold at or above the level first, so every condition
+            // passed runs its setter, as each changes only one part.
+            for (int i = m_Levels.Length - 1; i >= 0 && level <= m_Levels[i]; --i) {
+                m_CurrentLevel = m_Levels[i];
+                DamageBattery(0);
+            }
             // Sets the absolute level, then applies zero damage to work out the matching condition
             // without losing life.
             m_CurrentLevel = level;

@@ -52,8 +52,8 @@ public class SpriteAnimator
 		m_Size = size;
 		m_UvOriginal = m_Mesh.uv;
 
-		// The outer loop moves right and the inner loop moves down, so frame index = column*size +
-		// row, counted from the starting cell. Example: size 4, frame 5 is offset (+0.25, -0.25).
+		// The outer loop moves down and the inner loop moves right, so frame index = row*size +
+		// column, counted from the starting cell. Example: size 4, frame 6 is offset (+0.5, -0.25).
 		m_UvCoords = new List<Vector2[]>(m_Size * m_Size);
 		float offset = 1f / (float)m_Size;
 		float offset_x = 0f, offset_y = 0f;
@@ -66,10 +66,10 @@ public class SpriteAnimator
 				CreateOffsetUV(offset_x, -offset_y, m_UvOriginal, out updatedUVs);
 				m_UvCoords.Add(updatedUVs);
 
-				offset_y += offset;
+				offset_x += offset;
 			}
-			offset_x += offset;
-			offset_y = 0f;
+			offset_y += offset;
+			offset_x = 0f;
 		}
 
 		// Initial animation parameters.

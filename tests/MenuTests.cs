@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -68,7 +70,12 @@ public class MenuTests
 	public void CampaignOnAFreshProfileLoadsTheLevelOfMapZero()
 	{
 		Boot();
-		Run("press " + Play + "BtnCampaign", "wait 1");
+		// Pressed while the menu music still fades in, it fades out from where it was.
+		AudioSource music = Get<AudioSource>("AudioManager/MenuMusic");
+		float volume = music.volume;
+		Run("press " + Play + "BtnCampaign");
+		Assert.True(music.volume <= volume);
+		Run("wait 1");
 		Assert.Equal("Level", EngineHost.LoadedSceneName);
 		Assert.Equal(0, GameManager.GetSingleton().CurrentMapId);
 		Assert.True(GameManager.GetSingleton().IsCampaignPlay);
@@ -188,5 +195,26 @@ public class MenuTests
 		Run("press " + Select + "ListTowers/#1/Column3/Button", "press " + Select + "BtnPlay", "wait 1");
 		Assert.Equal("Level", EngineHost.LoadedSceneName);
 		Assert.Equal(new List<TowerClass> { TowerClass.Gen_01, TowerClass.Weapon_03, TowerClass.Weapon_02 }, GameManager.GetSingleton().SelectedTowers);
+	}
+
+	[Fact]
+	public void BackFromCustomisationToTheMainMenuStartsNoSecondSession()
+	{
+		Boot(null, 4);
+		Run("press " + Play + "BtnQuickplay", "pick Menu0Manager/PanelMapSelect/ListMapSelect 1",
+			"press Menu0Manager/PanelMapSelect/BtnPlay", "wait 1");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			Run("press Menu1Manager/PanelOverview/BtnBack");
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Equal("MainMenu", EngineHost.LoadedSceneName);
+		Assert.DoesNotContain("session started", log.ToString());
 	}
 }
