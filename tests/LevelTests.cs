@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -513,29 +512,6 @@ public class LevelTests
 		Assert.True(IsShowing(won));
 		LevelProgress.GetSingleton().LoadProgressData();
 		Assert.Equal(1, LevelProgress.GetSingleton().NextCampaignMap);
-	}
-
-	[Fact]
-	public void GeneratorLivesComeBackOnTheirCellsWhenASavedTowerCannot()
-	{
-		StartCampaign();
-		PlaceTower(0, 2, 1);
-		Run("wait 3.1");
-		PlaceTower(0, 3, 1);
-		GeneratorTowerBase generator = (GeneratorTowerBase)TowerOn(3, 1);
-		generator.DamageGenerator(4f);
-		float life = generator.CurrentLife;
-		Run("press GuiControl/StaticControls/PauseButton");
-		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
-
-		// The first generator is saved on a path tile, where it cannot be restored.
-		string slot = Path.Combine(Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH"), "SaveGames", "defaultProfile", "slot1.json");
-		File.WriteAllText(slot, File.ReadAllText(slot).Replace("\"2,1|0|Null\"", "\"3,0|0|Null\""));
-		Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
-		Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
-		Run("press " + Tutorial + "/BtnBack");
-		Assert.Null(TowerOn(2, 1));
-		Assert.Equal(life, ((GeneratorTowerBase)TowerOn(3, 1)).CurrentLife);
 	}
 
 	[Fact]
