@@ -140,6 +140,14 @@ public class LevelTests
 		return condition();
 	}
 
+	/// <summary>Pauses, saves through Main Menu and loads the save again.</summary>
+	private static void SaveThenLoadSaved()
+	{
+		Run("press GuiControl/StaticControls/PauseButton");
+		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
+		Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+	}
+
 	/// <summary>Three Weapon_01 around the battery, one every recharge.</summary>
 	private static void GuardBattery()
 	{
@@ -207,9 +215,7 @@ public class LevelTests
 		Assert.Equal(56u + 4u, Resources);
 
 		// Saved and loaded, the upgrade is restored with its output.
-		Run("press GuiControl/StaticControls/PauseButton");
-		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
-		Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+		SaveThenLoadSaved();
 		Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
 		Run("press " + Tutorial + "/BtnBack");
 		uint loaded = Resources;
@@ -502,9 +508,7 @@ public class LevelTests
 			foreach (IEnemy enemy in EnemyControl.GetSingleton().GetActiveEnemyList().ToArray())
 				enemy.DamageEnemy(100f, FireClass.Laser);
 			Assert.True(RunUntil(() => EnemyCount == 0, 1f));
-			Run("press GuiControl/StaticControls/PauseButton");
-			Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
-			Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+			SaveThenLoadSaved();
 			// The last hint comes back with the loaded game.
 			Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
 			Run("press " + Tutorial + "/BtnBack");
@@ -521,9 +525,7 @@ public class LevelTests
 		// Eight hits take the battery of strength 12 past every shield, to its second frame.
 		for (int i = 0; i < 8; i++)
 			ResourceControl.GetSingleton().DamageBattery();
-		Run("press GuiControl/StaticControls/PauseButton");
-		Run("press GuiControl/SubPanels/Panel_GamePause/BtnMainMenu");
-		Run("press Menu0Manager/PanelPlayMode/BtnLoadSaved");
+		SaveThenLoadSaved();
 		Assert.True(RunUntil(() => IsShowing(Tutorial), 2f));
 
 		Transform battery = null;
