@@ -243,11 +243,9 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
 
             // Pairs each saved life with the generator on the saved cell, so a generator tower
             // that was not restored leaves the others their own lives.
-            foreach (GeneratorTowerBase generator in m_GeneratorList)
-            {
-                if (generator.Cell.Latitude == (int)info.x && generator.Cell.Longitude == (int)info.y)
-                    generator.SetStartLife(currLife);
-            }
+            GameObject generatorObj = GetGeneratorObjectByIndex(new Vector2(info.x, info.y));
+            if (generatorObj != null)
+                generatorObj.GetComponent<GeneratorTowerBase>().SetStartLife(currLife);
         }
 
         // Check that number of genes serialized is same as generators instantiated.
