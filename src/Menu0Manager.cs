@@ -227,9 +227,9 @@ public class Menu0Manager : MonoBehaviour
 		// preset towers now and jump straight to the level scene.
 		if (MapLoader.GetSingleton().IsCustomizableTowers)
 		{
-			// Delegates are added to the shared BRINGIN transition each time this runs; whichever
+			// Delegates are added to the shared BringInForward transition each time this runs; whichever
 			// one is registered decides what happens once the loading panel has fully appeared.
-			PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnLoadingPanelBroughtInCampaignNext);
+			PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnLoadingPanelBroughtInCampaignNext);
 		}
 		else
 		{
@@ -242,7 +242,7 @@ public class Menu0Manager : MonoBehaviour
 			// Menu music fades only on the direct-to-level path; the customize menu keeps it
 			// playing.
 			AudioManager.GetSingleton().FadeOutMenuMusic();
-			PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnLoadingPanelBroughtInCampaignSkip);
+			PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnLoadingPanelBroughtInCampaignSkip);
 		}
 
 		PanelLoading.BringIn();
@@ -255,7 +255,7 @@ public class Menu0Manager : MonoBehaviour
 	
 	private void ProceedToQuickplay()
 	{
-		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnLoadingPanelBroughtInQuickPlay);
+		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnLoadingPanelBroughtInQuickPlay);
 		PanelLoading.BringIn();
 		
 		// Logged as the loading panel starts to appear, before the scene actually loads.
@@ -264,18 +264,18 @@ public class Menu0Manager : MonoBehaviour
 	
 	private void BringInBackPanelPlayMode()
 	{
-		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	private void BringInBackPanelMapSelect()
 	{
-		PanelMapSelect.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelMapSelect.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	public void OnSelectCampaignBtn()
 	{
 		// Dismissed first so that choosing No can bring the play-mode panel back with
-		// BRINGIN_BACK.
+		// BringInBack.
 		PanelPlayMode.Dismiss();
 		
 		if (m_IsSavedDataAvailable)
@@ -312,7 +312,7 @@ public class Menu0Manager : MonoBehaviour
 	{
 		// Registered before BringIn so the game list loads only after the panel has fully
 		// appeared.
-		PanelMoreGames.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnMoreGamesPanelBroughtIn);
+		PanelMoreGames.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnMoreGamesPanelBroughtIn);
 		
 		PanelPlayMode.Dismiss();
 		PanelMoreGames.BringIn();
@@ -323,8 +323,8 @@ public class Menu0Manager : MonoBehaviour
 	public void OnSelectMoreGamesBackBtn()
 	{
 		MoreGamesLoader.ClearList();
-		PanelMoreGames.GetTransition(UIPanelManager.SHOW_MODE.DISMISS_BACK).Start();
-		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelMoreGames.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
+		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	public void OnSelectExitBtn()
@@ -334,8 +334,8 @@ public class Menu0Manager : MonoBehaviour
 	
 	public void OnSelectQuickPlayBackBtn()
 	{
-		PanelMapSelect.GetTransition(UIPanelManager.SHOW_MODE.DISMISS_BACK).Start();
-		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelMapSelect.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
+		PanelPlayMode.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	public void OnSelectPlayBtn()
@@ -356,7 +356,7 @@ public class Menu0Manager : MonoBehaviour
 	
 	public void OnSelectLoadSavedBtn()
 	{
-		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnLoadingPanelBroughtInResume);
+		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnLoadingPanelBroughtInResume);
 		PanelPlayMode.Dismiss();
 		PanelLoading.BringIn();
 	}
@@ -373,7 +373,7 @@ public class Menu0Manager : MonoBehaviour
 	
 	public void OnSelectWarningNoBtn()
 	{
-		PanelWarning.GetTransition(UIPanelManager.SHOW_MODE.DISMISS_BACK).Start();
+		PanelWarning.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
 		WarningNoAction();
 	}
 	
@@ -424,7 +424,7 @@ public class Menu0Manager : MonoBehaviour
 	public void OnSelectArmoryBtn()
 	{
 		TowerArmory.SelectFirstItem();
-		PanelArmory.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(TowerArmory.OnArmoryPanelBroughtIn);
+		PanelArmory.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(TowerArmory.OnArmoryPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelArmory.BringIn();
 		
@@ -434,7 +434,7 @@ public class Menu0Manager : MonoBehaviour
 	public void OnSelectAlienAlmanac()
 	{
 		m_AlienAlmanac.SetEnemyClass(0);
-		PanelAlmanacAlien.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(m_AlienAlmanac.OnAlmanacPanelBroughtIn);
+		PanelAlmanacAlien.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(m_AlienAlmanac.OnAlmanacPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelAlmanacAlien.BringIn();
 		
@@ -444,7 +444,7 @@ public class Menu0Manager : MonoBehaviour
 	public void OnSelectTowerAlmanac()
 	{
 		m_TowerAlmanac.SelectFirstItem();
-		PanelAlmanacTowers.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(m_TowerAlmanac.OnAlmanacPanelBroughtIn);
+		PanelAlmanacTowers.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(m_TowerAlmanac.OnAlmanacPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelAlmanacTowers.BringIn();
 		
@@ -453,14 +453,14 @@ public class Menu0Manager : MonoBehaviour
 	
 	public void OnSelectAlienAlmanacBack()
 	{
-		PanelAlmanacAlien.GetTransition(UIPanelManager.SHOW_MODE.DISMISS_BACK).Start();
-		PanelAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelAlmanacAlien.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
+		PanelAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	public void OnSelectTowerAlmanacBack()
 	{
-		PanelAlmanacTowers.GetTransition(UIPanelManager.SHOW_MODE.DISMISS_BACK).Start();
-		PanelAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN_BACK).Start();
+		PanelAlmanacTowers.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
+		PanelAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BringInBack).Start();
 	}
 	
 	/// <summary>

@@ -343,13 +343,13 @@ public class Menu1Manager : MonoBehaviour
 		AudioManager.GetSingleton().FadeOutMenuMusic();
 		// Registers the scene load for when the loading panel appears; bringing the panel in is
 		// left to the button's own panel change.
-		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(OnLoadingPanelBroughtIn);
+		PanelLoading.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(OnLoadingPanelBroughtIn);
 	}
 	
 	public void OnSelectAlienAlmanac()
 	{
 		AlmanacEnemy.SetEnemyClass(0);
-		PanelEnemyAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(AlmanacEnemy.OnAlmanacPanelBroughtIn);
+		PanelEnemyAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(AlmanacEnemy.OnAlmanacPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelEnemyAlmanac.BringIn();
 		
@@ -359,7 +359,7 @@ public class Menu1Manager : MonoBehaviour
 	public void OnSelectTowerAlmanac()
 	{
 		AlmanacTower.SelectFirstItem();
-		PanelTowerAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(AlmanacTower.OnAlmanacPanelBroughtIn);
+		PanelTowerAlmanac.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(AlmanacTower.OnAlmanacPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelTowerAlmanac.BringIn();
 		
@@ -369,7 +369,7 @@ public class Menu1Manager : MonoBehaviour
 	public void OnSelectArmoryBtn()
 	{
 		TowerArmory.SelectFirstItem();
-		PanelArmory.GetTransition(UIPanelManager.SHOW_MODE.BRINGIN).AddTransitionEndDelegate(TowerArmory.OnArmoryPanelBroughtIn);
+		PanelArmory.GetTransition(UIPanelManager.SHOW_MODE.BringInForward).AddTransitionEndDelegate(TowerArmory.OnArmoryPanelBroughtIn);
 		PanelAlmanac.Dismiss();
 		PanelArmory.BringIn();
 		

@@ -197,7 +197,7 @@ public class TutorialOverlay : MonoBehaviour
     {
         m_IsHintDisplayed = false;
 
-        Transition transIn = m_PanelTutorial.GetTransition(UIPanelManager.SHOW_MODE.DismissBack);
+        EZTransition transIn = m_PanelTutorial.GetTransition(UIPanelManager.SHOW_MODE.DismissBack);
         transIn.Start();
 
         LevelManager.GetSingleton().ResumeGame();

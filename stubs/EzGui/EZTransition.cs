@@ -1,6 +1,6 @@
 // Stand-in for the GUI package's panel transition (EZTransition): it runs for a short unscaled time,
 // applies its effect on the panel and then calls its end delegates.
-public class EZTransition : Transition
+public class EZTransition
 {
 	public delegate void OnTransitionEndDelegate(EZTransition transition);
 
@@ -20,7 +20,7 @@ public class EZTransition : Transition
 	}
 
 	/// <summary>Starts (or restarts) the transition; other running transitions of the panel stop.</summary>
-	public override void Start()
+	public void Start()
 	{
 		m_Panel.OnTransitionStarting(this);
 		m_Remaining = Duration;

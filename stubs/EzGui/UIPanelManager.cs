@@ -4,16 +4,13 @@ using UnityEngine;
 
 public class UIPanelManager : MonoBehaviour
 {
-	/// <summary>Transition index on a panel. The upper-case names are spellings the menus use for the same modes.</summary>
+	/// <summary>Transition index on a panel.</summary>
 	public enum SHOW_MODE
 	{
 		BringInForward,
 		BringInBack,
 		DismissForward,
-		DismissBack,
-		BRINGIN = BringInForward,
-		BRINGIN_BACK = BringInBack,
-		DISMISS_BACK = DismissBack
+		DismissBack
 	}
 
 	private UIPanelBase m_CurrentPanel;
