@@ -37,9 +37,9 @@ public class Collectable : MonoBehaviour, IPausable
 	void Start () 
     {
         m_Camera = Camera.mainCamera;
-        MeshFilter mesh = gameObject.GetComponentInChildren(typeof(MeshFilter)) as MeshFilter;
+        MeshFilter meshFilter = gameObject.GetComponentInChildren(typeof(MeshFilter)) as MeshFilter;
         // Initialize can run before Start, which is why ResetAnim checks for a null animator.
-        m_SpriteAnimator = new SpriteAnimator(mesh.mesh, 8);
+        m_SpriteAnimator = new SpriteAnimator(meshFilter.mesh, 8);
         ResetAnim();
 	}
 	

@@ -130,10 +130,10 @@ public class EnemyAlmanac : MonoBehaviour {
 
   private void SetItemAlienIcon(UIListItem item, int index) {
     // Grab icon tower onbject
-    GameObject    towerIcon   = item.gameObject.transform.FindChild("IconEnemy").gameObject;
-    if(towerIcon) {
+    GameObject    enemyIcon   = item.gameObject.transform.FindChild("IconEnemy").gameObject;
+    if(enemyIcon) {
       // Set icon state
-      PackedSprite  sprite  = towerIcon.GetComponent<PackedSprite>();
+      PackedSprite  sprite  = enemyIcon.GetComponent<PackedSprite>();
       // Icon frames are ordered by enemy id.
       sprite.SetUVs(sprite.animations[0].GetFrame(index).uvs);
     }

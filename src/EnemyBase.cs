@@ -181,8 +181,7 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 		GameObject generatorObj = EarthControl.GetSingleton().GetGeneratorObjectByIndex(attackIndex);
 		if(generatorObj != null)
 		{
-			GeneratorTowerBase genTower = generatorObj.GetComponent(typeof(GeneratorTowerBase)) as GeneratorTowerBase;
-			m_Generator = genTower;
+			m_Generator = generatorObj.GetComponent(typeof(GeneratorTowerBase)) as GeneratorTowerBase;
 			m_Generator.IsAttacked = true;
 		}	
 		
@@ -356,8 +355,7 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 	protected void MoveStep(Vector3 start, Vector3 end, float delta)
 	{
 		// delta is clamped to [0,1] by Lerp, so once it passes 1 the enemy holds at the end point.
-		Vector3 dir = Vector3.Lerp(start, end, delta);
-		this.transform.position = dir;
+		this.transform.position = Vector3.Lerp(start, end, delta);
 
 		// Process world rotation
 		m_Direction = transform.rotation * FrontDirection;
@@ -576,13 +574,13 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 		// Damage is divided by armour and cut to a quarter when the hit's class matches the
 		// protection; e.g. hit 8, armour 2 gives 4, or 1 when protected. Armour must not be zero,
 		// or the result is infinite.
-		float a = hit * (1/m_Armor);
+		float damage = hit * (1/m_Armor);
 		if(m_FireProtection == fire_class)
 		{
-			a = a/4;
+			damage = damage/4;
 		}
 		
-		m_Life-=a;
+		m_Life-=damage;
 		
 		// Death needs life strictly below zero, so a hit that leaves exactly 0 keeps the enemy
 		// alive. Releasing the generator's attacked flag lets another enemy claim it.
@@ -610,7 +608,7 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 		if(!m_IsSlowed)
 		{
 			m_MoveSpeed = 0.2f;
-			m_TimeSlowed = hit*1.0f;
+			m_TimeSlowed = hit;
 			CreateHalo();
 			m_IsSlowed = true;
 		}
@@ -651,11 +649,11 @@ public abstract class EnemyBase : MonoBehaviour, IPausable, IEnemy
 	protected Vector3 GetGroundPosition(Vector3 _position)
 	{
 		Vector3 center = EarthControl.GetSingleton().GetMapCenter();
-		Vector3 xyz =  _position - center;
-		xyz.Normalize();
+		Vector3 outward =  _position - center;
+		outward.Normalize();
 		// This reverses the offset applied in Initialize and gives the ground point used in
 		// generator adjacency checks.
-		Vector3 val = _position - (xyz * m_PathOffset.x);
+		Vector3 val = _position - (outward * m_PathOffset.x);
 		val = new Vector3(val.x, val.y-m_PathOffset.y, val.z);
 		
 		return val;

@@ -345,8 +345,7 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 				m_RestoredAttackTowerIndex = EnemyAttackTowerIndices[i];
                 // Parse needs the exact enum name written by PrepareToSave; a renamed EnemyState
                 // member makes old saves throw here.
-                EnemyState enemyState = (EnemyState)System.Enum.Parse(typeof(EnemyState), EnemyStateNames[i]);
-				m_RestoredState = enemyState;
+                m_RestoredState = (EnemyState)System.Enum.Parse(typeof(EnemyState), EnemyStateNames[i]);
 				m_EnemyPathId = EnemyPathIds[i];
 				
 				if( lastPathIndex != m_EnemyPathId )
@@ -704,8 +703,7 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 					}
 					
 					float timeDelay = Random.Range(enemyGroup.MinTimeDelay, enemyGroup.MaxTimeDelay);
-					WaveMember newWave = new WaveMember(enemyGroup.EnemyClass, enemyGroup.PathIndex, timeDelay, setCollectable);
-					members[i] = newWave;
+					members[i] = new WaveMember(enemyGroup.EnemyClass, enemyGroup.PathIndex, timeDelay, setCollectable);
 					
 					// Add path to selection like Cardgame so that we can construct the portal animation showing the route the enemy will take
 					if( lastPathIndex != enemyGroup.PathIndex )
@@ -1022,12 +1020,12 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 			HexagonMap.HexagonRegion region;
 			if( EarthControl.GetSingleton().GetHexagonRegionByCell(cell, out region) )
 			{
-				GameObject path = m_WaypointPool.Spawn();
-				path.transform.position = region.Center;
-				path.transform.rotation = region.Orientation;
+				GameObject waypoint = m_WaypointPool.Spawn();
+				waypoint.transform.position = region.Center;
+				waypoint.transform.rotation = region.Orientation;
 				// The prefab must have a child named SpotSprite carrying a PackedSprite; the trail
 				// animates that child and moves its parent.
-				GameObject spotSprite = (path.transform.FindChild("SpotSprite") as Transform).gameObject;
+				GameObject spotSprite = waypoint.transform.FindChild("SpotSprite").gameObject;
 				PackedSprite packedSprite = spotSprite.GetComponent<PackedSprite>();
 				packedSprite.PlayAnim(0);
 				m_WaypointSprites.Add(packedSprite);
@@ -1053,7 +1051,7 @@ public class EnemyControl : MonoBehaviour, IGameControl, IPausable
 			m_PortalObject = GameObject.Instantiate(portalPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 			// The prefab must have a child named PortalSprite; without a PackedSprite on it the
 			// later Show and ClosePortal calls would fail.
-			GameObject spriteObject = (m_PortalObject.transform.FindChild("PortalSprite") as Transform).gameObject;
+			GameObject spriteObject = m_PortalObject.transform.FindChild("PortalSprite").gameObject;
 			m_PortalSprite = spriteObject.GetComponent<PackedSprite>();
 			if( m_PortalSprite != null )
 			{

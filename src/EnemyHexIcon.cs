@@ -48,8 +48,8 @@ public class EnemyHexIcon : EnemyIconBase
 		
 		if( PanelAlmanac != null )
 		{
-			// The delegate is added before BringIn so it is in place when transition 0 ends.
-			PanelAlmanac.GetTransition( 0 ).AddTransitionEndDelegate( EnemyAlmanac.OnAlmanacPanelBroughtIn );
+			// The delegate is added before BringIn so it is in place when the bring-in transition ends.
+			PanelAlmanac.GetTransition( UIPanelManager.SHOW_MODE.BringInForward ).AddTransitionEndDelegate( EnemyAlmanac.OnAlmanacPanelBroughtIn );
 			PanelAlmanac.BringIn();
 		}
 	}
