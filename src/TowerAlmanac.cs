@@ -83,22 +83,22 @@ public class TowerAlmanac : MonoBehaviour {
 	/// </summary>
 	void Awake() {
 		GameObject tmpObj;
-		tmpObj = (GameObject)transform.FindChild("PropertiesGenerator").gameObject;
+		tmpObj = transform.FindChild("PropertiesGenerator").gameObject;
 		if (tmpObj != null) {
 			m_PropGenerator = tmpObj;
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("PropertiesWeapons").gameObject;
+		tmpObj = transform.FindChild("PropertiesWeapons").gameObject;
 		if (tmpObj != null) {
 			m_PropWeapons = tmpObj;
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("TowerDisplay").gameObject;
+		tmpObj = transform.FindChild("TowerDisplay").gameObject;
 		if (tmpObj != null) {
 			m_TowerParent = tmpObj;
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("ListTowerSelect").gameObject;
+		tmpObj = transform.FindChild("ListTowerSelect").gameObject;
 		if (tmpObj != null) {
 			m_ListTowers = tmpObj.GetComponent<UIScrollList> ();
 		}
@@ -171,7 +171,7 @@ public class TowerAlmanac : MonoBehaviour {
 				m_TowerPoolList.Add(
 					new ObjectPool(DisplayTowerPrefabs[index], 0, true, ActivateTower));
 				
-				GameObject glow = (GameObject)
+				GameObject glow =
 					listItem.gameObject.transform.FindChild("IconBackglow").gameObject;
 				// A glow is added only when found; a missing one shifts later glow indices against
 				// the pool list.
@@ -204,7 +204,7 @@ public class TowerAlmanac : MonoBehaviour {
 		}
 	}
 	private void SetItemTowerIcon(UIListItem item, TowerClass towerClass) {
-		GameObject icon = (GameObject)
+		GameObject icon =
 			item.gameObject.transform.FindChild("IconTower").gameObject;
 		
 		if (icon) {

@@ -217,19 +217,19 @@ public class TowerAvailability
 	
 	public void LoadTowerData()
 	{
-		string targetDefn;
+		string towerDefn;
 		
 		// A saved file in persistent storage takes priority; the bundled resource is the fallback
 		// for a first run.
 		if (!FileUtility
 			.GetSingleton()
-			.ReadTextFile(FileName, out targetDefn, true))
+			.ReadTextFile(FileName, out towerDefn, true))
 		{
 			// Load from Resources directory
-			TextAsset targetAsset = Resources.Load(FileName, typeof(TextAsset)) as TextAsset;
-			System.IO.StringReader fileReader = new System.IO.StringReader(targetAsset.text);
+			TextAsset towerAsset = Resources.Load(FileName, typeof(TextAsset)) as TextAsset;
+			System.IO.StringReader fileReader = new System.IO.StringReader(towerAsset.text);
 			
-			targetDefn = fileReader.ReadToEnd();
+			towerDefn = fileReader.ReadToEnd();
 			
 			Debug.Log("TowerAvailability.LoadTowerData() Loaded new file: " + FileName + " from Resources.");
 		}
@@ -237,7 +237,7 @@ public class TowerAvailability
 		// Parse JSON string & decode to Hashtable
 		object towerDataHash;
 		if (JsonParser.GetSingleton()
-				.JsonDecode(targetDefn, out towerDataHash))
+				.JsonDecode(towerDefn, out towerDataHash))
 		{
 			// Decoded hash
 			Hashtable towerData = towerDataHash as Hashtable;

@@ -33,23 +33,23 @@ public abstract class TowerIconBase: MonoBehaviour {
 	protected virtual void Awake() {
 		GameObject tmpObj;
 		
-		tmpObj = (GameObject)transform.FindChild("Backglow").gameObject;
+		tmpObj = transform.FindChild("Backglow").gameObject;
 		if (tmpObj != null) {
 			m_SpriteBackglow = tmpObj.GetComponent<PackedSprite>();
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("Button").gameObject;
+		tmpObj = transform.FindChild("Button").gameObject;
 		if (tmpObj != null) {
 			m_Button = tmpObj.GetComponent<UIButton>();
 			m_Button.AddInputDelegate(ButtonInputDetected);
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("Icon").gameObject;
+		tmpObj = transform.FindChild("Icon").gameObject;
 		if (tmpObj != null) {
 			m_SpriteIcon = tmpObj.GetComponent<PackedSprite>();
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("Pricetag").gameObject;
+		tmpObj = transform.FindChild("Pricetag").gameObject;
 		if (tmpObj != null) {
 			m_TxtPricetag = tmpObj.GetComponent<SpriteText>();
 		}

@@ -39,7 +39,7 @@ public class TowerIconHud : TowerIconBase, IPausable {
 		base.Awake();
 		
 		GameObject tmpObj;
-		tmpObj = (GameObject)transform.FindChild("Recharge").gameObject;
+		tmpObj = transform.FindChild("Recharge").gameObject;
 		m_RechargeSprite = tmpObj.GetComponent<PackedSprite>();
 	}
 	

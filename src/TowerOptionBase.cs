@@ -30,19 +30,19 @@ public abstract class TowerOptionBase: MonoBehaviour {
 	protected virtual void Awake() {
 		GameObject tmpObj;
 		
-		tmpObj = (GameObject)transform.FindChild("TxtCost").gameObject;
+		tmpObj = transform.FindChild("TxtCost").gameObject;
 		if (tmpObj != null) {
 			m_TextCost = tmpObj.GetComponent<SpriteText>();
 		}
 		
-		tmpObj = (GameObject)transform.FindChild("TxtRecycle").gameObject;
+		tmpObj = transform.FindChild("TxtRecycle").gameObject;
 		if (tmpObj != null) {
 			m_TextRecycle = tmpObj.GetComponent<SpriteText>();
 		}
 		
 		// Unlike the text children, BackPanel has no null check, so the panel bounds require it to
 		// exist.
-		tmpObj = (GameObject)transform.FindChild("BackPanel").gameObject;
+		tmpObj = transform.FindChild("BackPanel").gameObject;
 		m_BackPanel = tmpObj.GetComponent<PackedSprite>();
 	}
 	

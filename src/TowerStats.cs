@@ -32,46 +32,46 @@ public class TowerStats : MonoBehaviour
     {
         // The panel dismissed by Back is taken from the parent object, so this component must sit
         // on a direct child of that UIPanel.
-        GameObject towerGridPanel = transform.parent.gameObject;
-        m_ThisPanel = towerGridPanel.GetComponent<UIPanel>();
+        GameObject parentObject = transform.parent.gameObject;
+        m_ThisPanel = parentObject.GetComponent<UIPanel>();
 
-        GameObject gameObject;
+        GameObject child;
         // Each child is looked up by its exact name in the hierarchy, so renaming one in the scene
         // breaks this lookup.
-        gameObject = transform.FindChild("LevelAttack").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("LevelAttack").gameObject;
+        if (child != null)
         {
-            m_AttackLevel = gameObject.GetComponent<UIProgressBar>();
+            m_AttackLevel = child.GetComponent<UIProgressBar>();
         }
-        gameObject = transform.FindChild("LevelRange").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("LevelRange").gameObject;
+        if (child != null)
         {
-            m_RangeLevel = gameObject.GetComponent<UIProgressBar>();
+            m_RangeLevel = child.GetComponent<UIProgressBar>();
         }
-        gameObject = transform.FindChild("LevelRate").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("LevelRate").gameObject;
+        if (child != null)
         {
-            m_RateLevel = gameObject.GetComponent<UIProgressBar>();
+            m_RateLevel = child.GetComponent<UIProgressBar>();
         }
-        gameObject = transform.FindChild("LevelOutput").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("LevelOutput").gameObject;
+        if (child != null)
         {
-            m_OutputLevel = gameObject.GetComponent<UIProgressBar>();
+            m_OutputLevel = child.GetComponent<UIProgressBar>();
         }
-        gameObject = transform.FindChild("TxtCost").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("TxtCost").gameObject;
+        if (child != null)
         {
-            m_CostText = gameObject.GetComponent<SpriteText>();
+            m_CostText = child.GetComponent<SpriteText>();
         }
-        gameObject = transform.FindChild("TxtRecycle").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("TxtRecycle").gameObject;
+        if (child != null)
         {
-            m_RecycleText = gameObject.GetComponent<SpriteText>();
+            m_RecycleText = child.GetComponent<SpriteText>();
         }
-        gameObject = transform.FindChild("TxtFireclass").gameObject;
-        if (gameObject != null)
+        child = transform.FindChild("TxtFireclass").gameObject;
+        if (child != null)
         {
-            m_FireclassText = gameObject.GetComponent<SpriteText>();
+            m_FireclassText = child.GetComponent<SpriteText>();
         }
         m_WeaponStatLabels = transform.FindChild("LabelsWeapon").gameObject;
         m_GeneratorStatLabels = transform.FindChild("LabelsGenerator").gameObject;
