@@ -20,21 +20,21 @@ public class Generator01 : GeneratorTowerBase
 		
 		// Because we have multiple meshes on the same model, we need to get .mesh property from each of the meshes to get access to unique material data
 		MeshFilter mf;
-		GameObject borderMeshGO;
+		GameObject meshGO;
 		
 		// base mesh
-		borderMeshGO = this.transform.FindChild("gen01_base").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen01_base").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpriteBase = new SpriteAnimator(mf.mesh, 2);	
 		}
 		
 		// cylinder mesh
-		borderMeshGO = this.transform.FindChild("gen01_cylinder").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen01_cylinder").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpriteCylinder = new SpriteAnimator(mf.mesh, 2);	
 		}
 		

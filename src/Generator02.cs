@@ -17,21 +17,21 @@ public class Generator02 : GeneratorTowerBase
 		
 		// Because we have multiple meshes on the same model, we need to get .mesh property from each of the meshes to get access to unique material data
 		MeshFilter mf;
-		GameObject borderMeshGO;
+		GameObject meshGO;
 		
 		// base mesh
-		borderMeshGO = this.transform.FindChild("gen02_base").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen02_base").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpriteBase = new SpriteAnimator(mf.mesh, 2);	
 		}
 		
 		// blade sprite mesh
-		borderMeshGO = this.transform.FindChild("gen02_blade").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen02_blade").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpriteBlade = new SpriteAnimator(mf.mesh, 2);
 		}
 		

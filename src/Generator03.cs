@@ -20,47 +20,47 @@ public class Generator03 : GeneratorTowerBase
 		
 		// Because we have multiple meshes on the same model, we need to get .mesh property from each of the meshes to get access to unique material data
 		MeshFilter mf;
-		GameObject borderMeshGO;
+		GameObject meshGO;
 		
 		// base mesh
-		borderMeshGO = this.transform.FindChild("gen03_base").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen03_base").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			// Each part reads its own .mesh so that its frame changes stay separate from the
 			// shared asset and from the other panels.
 			m_SpriteBase = new SpriteAnimator(mf.mesh, 2);	
 		}
 		
 		// solar panel 1 mesh
-		borderMeshGO = this.transform.FindChild("gen03_solar_01").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen03_solar_01").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpritePanel1 = new SpriteAnimator(mf.mesh, 2);
 		}
 		
 		// solar panel 2 mesh
-		borderMeshGO = this.transform.FindChild("gen03_solar_02").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen03_solar_02").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpritePanel2 = new SpriteAnimator(mf.mesh, 2);	
 		}
 		
 		// solar panel 3 mesh
-		borderMeshGO = this.transform.FindChild("gen03_solar_03").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen03_solar_03").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpritePanel3 = new SpriteAnimator(mf.mesh, 2);	
 		}
 		
 		// solar panel 4 mesh
-		borderMeshGO = this.transform.FindChild("gen03_solar_04").gameObject;
-		if(borderMeshGO != null)
+		meshGO = this.transform.FindChild("gen03_solar_04").gameObject;
+		if(meshGO != null)
 		{
-			mf = borderMeshGO.GetComponent<MeshFilter>();
+			mf = meshGO.GetComponent<MeshFilter>();
 			m_SpritePanel4 = new SpriteAnimator(mf.mesh, 2);
 		}
 		

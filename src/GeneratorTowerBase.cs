@@ -120,7 +120,7 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 	
 	
 	// ||||||||||||||||||||||||||||| PUBLIC VIRTUAL METHODS ||||||||||||||||||||||||||||
-	/* This is what an orchestrator calls into */
+	/* Called by an enemy attacking this generator */
 	public virtual void DamageGenerator(float damageRate)
 	{
 		// Damage is not clamped, so life can go negative; any value at or below zero maps to Die.
@@ -136,7 +136,7 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 		else CheckConditionSwitch(Condition.Die);
 	}
 	
-	/* When orchestrator destroys this tower */
+	/* When EarthControl removes this tower */
 	public virtual void Destroy()
 	{
 		m_IsDestroyed = true;
@@ -297,8 +297,8 @@ public abstract class GeneratorTowerBase : TowerBase, IPausable
 			m_TimeDelay -= Time.deltaTime;
 		else
 		{
-			uint getter = (uint)m_CurrentOutput;
-			ResourceControl.GetSingleton().IncreaseResources(getter);
+			uint amount = (uint)m_CurrentOutput;
+			ResourceControl.GetSingleton().IncreaseResources(amount);
 			
 			m_TimeDelay = OutputDelay;
 		}

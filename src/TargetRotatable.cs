@@ -152,9 +152,9 @@ public class TargetRotatable : ITargetBehaviour
 	protected virtual void GetPitchAngleAxisWorld(Vector3 target, out float angle, out Vector3 axis)
 	{
 		m_TurretDirection = m_TurretObject.transform.rotation * m_DefaultTurretDir;
-		Vector3 projected = target - m_TurretObject.transform.position;
-		angle = Vector3.Angle(m_TurretDirection, projected);
-		axis = Vector3.Cross(m_TurretDirection, projected);
+		Vector3 direction = target - m_TurretObject.transform.position;
+		angle = Vector3.Angle(m_TurretDirection, direction);
+		axis = Vector3.Cross(m_TurretDirection, direction);
 		axis.Normalize();
 	}
 	protected virtual void GetProjectedDirectionsOnSelfFloor(Vector3 target, out Vector3 projectedTargetDirection, out Vector3 projectedTurretDirection)

@@ -116,22 +116,22 @@ public abstract class TowerBase : MonoBehaviour, ITower
 		if (m_BadgeUpgrade == null)
 		{
 			// The badge does not yet exist, create it
-			GameObject spawner = EarthControl
+			GameObject badgeObject = EarthControl
 				.GetSingleton()
 				.SpawnTowerBadge();
 			
-			m_BadgeUpgrade = spawner.GetComponent<BadgeUpgrade>();
+			m_BadgeUpgrade = badgeObject.GetComponent<BadgeUpgrade>();
 			if (m_BadgeUpgrade == null)
 			{
 				Debug.LogWarning("TowerBase.CreateBadge() "
 					+ "Cannot find component 'BadgeUpgrade' "
-					+ "for object: " + spawner.name);
+					+ "for object: " + badgeObject.name);
 				return;
 			}
 			
 			// Initialize parants & position to badge
-			spawner.transform.position = m_BadgeAnchor.transform.position;
-			spawner.transform.parent = m_BadgeAnchor.transform;
+			badgeObject.transform.position = m_BadgeAnchor.transform.position;
+			badgeObject.transform.parent = m_BadgeAnchor.transform;
 		}
 		
 		// Set badge signal
