@@ -283,8 +283,7 @@ public class GameManager : MonoBehaviour {
 
 		for(int i = 0; i < count; i++) 
 		{
-			string str = m_TowerButtonList[i].ToString();
-			TowerButtonNames[i] = str;
+			TowerButtonNames[i] = m_TowerButtonList[i].ToString();
 		}
 	}
 

@@ -86,7 +86,7 @@ public class GuiControl : MonoBehaviour, IGameControl {
 					buttonGo = Instantiate(HudTowerButton, pos, Quaternion.identity) as GameObject;
 					buttonGo.transform.parent = go.transform;
 					button = buttonGo.GetComponent<TowerIconHud>();
-					button.SetIcon(i, (TowerClass)list[i]);
+					button.SetIcon(i, list[i]);
 
 					m_TowerButtons[i] = button;
 
@@ -159,10 +159,9 @@ public class GuiControl : MonoBehaviour, IGameControl {
 			// Each wave cursor is placed by accumulating the wave start times scaled to the bar
 			// length. For example, times {10, 30, 60} with a total of 100 put cursors at 15.65,
 			// 62.6 and 156.5 units from the left end of the 156.5-unit bar.
-			float progressLength = WaveProgressLength;
 			m_WaveTotalTime = 0f;
-			foreach (float i in waveTimes) {
-				m_WaveTotalTime += i;
+			foreach (float waveTime in waveTimes) {
+				m_WaveTotalTime += waveTime;
 			}
 			// The bar is centred on the wave GUI object, so the cursors start half its length to
 			// the left.
@@ -175,7 +174,7 @@ public class GuiControl : MonoBehaviour, IGameControl {
 				float timing = waveTimes[i];
 				// If all wave times are zero this divides by zero, and the cursors get non-finite
 				// positions.
-				float progress = timing / m_WaveTotalTime * progressLength;
+				float progress = timing / m_WaveTotalTime * WaveProgressLength;
 				pos += new Vector3(progress, 0f, 0f);
 				GameObject go = Instantiate(WaveProgressCursor, pos, Quaternion.identity) as GameObject;
 				go.transform.position += cursorOffset;
@@ -271,8 +270,8 @@ public class GuiControl : MonoBehaviour, IGameControl {
 	
 	public bool IsAnyTowerButtonActive { // built buttons
 		get {
-			foreach (TowerIconHud i in m_TowerButtons) {
-				if (i.IsActive) {
+			foreach (TowerIconHud button in m_TowerButtons) {
+				if (button.IsActive) {
 					return true;
 				}
 			}
@@ -360,26 +359,26 @@ public class GuiControl : MonoBehaviour, IGameControl {
 	}
 	
 	public bool TestWorldObjectHit(Vector3 screenPosition) {
-		GameObject gameObject;
-		bool isObjectHit = EarthControl.GetSingleton().TestWorldObjectHit(screenPosition, out gameObject);
+		GameObject hitObject;
+		bool isObjectHit = EarthControl.GetSingleton().TestWorldObjectHit(screenPosition, out hitObject);
 
 		bool showOption = false;
 		if (isObjectHit) {
 			// A "Collectable" hit is collected but still counts as a hit, and any open tower
 			// options panel is dismissed.
-			switch(gameObject.tag) {
+			switch(hitObject.tag) {
 			case "Tower":
-				m_SelectedTowerObject = gameObject;
+				m_SelectedTowerObject = hitObject;
 				showOption = true;
 				break;
 			case "Collectable":
-				EnemyControl.GetSingleton().CollectCollectable(gameObject);
+				EnemyControl.GetSingleton().CollectCollectable(hitObject);
 				break;
 			}
 		}
 		
 		if (showOption) {
-			BringInTowerOptionPanel(gameObject);
+			BringInTowerOptionPanel(hitObject);
 		}
 		else {
 			DismissTowerOptionPanel();
@@ -516,10 +515,8 @@ public class GuiControl : MonoBehaviour, IGameControl {
 			AnalyticsData.GetSingleton().LogCollectedForMap(mapId, MapLoader.GetSingleton().TotalCollectables, collectCountInMap);
 		}
 		else { // quick play
-			int currentMapId = GameManager.GetSingleton().CurrentMapId;
-
 			uint collectCountInMap = ResourceControl.GetSingleton().CollectablesValue;
-			LevelProgress.GetSingleton().AddCollectablesForMap(currentMapId, collectCountInMap);
+			LevelProgress.GetSingleton().AddCollectablesForMap(mapId, collectCountInMap);
 
 			SetPanelWonQuickPlay();
 		}
@@ -647,11 +644,11 @@ public class GuiControl : MonoBehaviour, IGameControl {
 
 		// In campaign mode the restart reloads NextCampaignMap. OnGameWon only advances that value
 		// when there is a later map, so restarting from the final map reloads the current one.
-		int nextId = GetCurrentLevelIndex();
-		Debug.Log("GuiControl.OnSelectRestartBtn() current: " + nextId);
+		int mapId = GetCurrentLevelIndex();
+		Debug.Log("GuiControl.OnSelectRestartBtn() current: " + mapId);
 		
-		GameManager.GetSingleton().SetMapIdToLoad(nextId);
-		AnalyticsData.GetSingleton().LogRestartLevel(nextId);
+		GameManager.GetSingleton().SetMapIdToLoad(mapId);
+		AnalyticsData.GetSingleton().LogRestartLevel(mapId);
 		
 		LoadingWindow.active = true;
 		LoadMapScene();	
@@ -669,7 +666,7 @@ public class GuiControl : MonoBehaviour, IGameControl {
 		
 		// This also calls PrepareToSave on this instance. The save failure is only logged, and
 		// clearing the data ensures no partial save is left to resume.
-		PrepareGameContrllersToSave();
+		PrepareGameControllersToSave();
 		if (GameManager.GetSingleton().SaveGameData() == false) {
 			Debug.LogWarning("GuiControl.OnSelectMainMenuBtnInPause() Failed to save game data.");
 			GameManager.GetSingleton().ClearGameData();
@@ -784,7 +781,7 @@ public class GuiControl : MonoBehaviour, IGameControl {
 		}
 	}
 	
-	private void PrepareGameContrllersToSave() {
+	private void PrepareGameControllersToSave() {
 		CameraControl.GetSingleton().PrepareToSave();
 		EarthControl.GetSingleton().PrepareToSave();
 		EnemyControl.GetSingleton().PrepareToSave();
@@ -921,16 +918,16 @@ public class GuiControl : MonoBehaviour, IGameControl {
 		foreach (TowerIconHud button in m_TowerButtons) {
 			// Non-weapon towers, which report FireClass.Null, are ignored. The result is Null when
 			// the selected weapons mix fire classes or when there are no weapons at all.
-			FireClass test = TowerProperties.GetSingleton().GetFireClass(button.Class);
+			FireClass buttonFireClass = TowerProperties.GetSingleton().GetFireClass(button.Class);
 			
-			if (test == FireClass.Null) {
+			if (buttonFireClass == FireClass.Null) {
 				continue;
 			}
 			
 			if (fireClass == FireClass.Null) {
-				fireClass = test;
+				fireClass = buttonFireClass;
 			}
-			else if (fireClass == test) {
+			else if (fireClass == buttonFireClass) {
 				continue;
 			}
 			else {

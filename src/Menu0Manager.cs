@@ -143,10 +143,10 @@ public class Menu0Manager : MonoBehaviour
 	{
 		// Exclusive upper bound: items are created for ids QuickplayMapIdStart through 24, and ids
 		// past QuickplayMapIdEnd get frame 0 instead of their own icon.
-		int mapId = 25;
+		int mapIdEnd = LevelMapInfo.GetSingleton().MapCount;
 		int playableIdStart = LevelProgress.GetSingleton().QuickplayMapIdStart;
 		int playableIdEnd = LevelProgress.GetSingleton().QuickplayMapIdEnd;
-		for (int id = playableIdStart; id < mapId; ++id)
+		for (int id = playableIdStart; id < mapIdEnd; ++id)
 		{
 			UIListItem newItem = (UIListItem) m_ListMapSelect.CreateItem(LItemMapselect);
 			newItem.Data = id;
@@ -380,7 +380,7 @@ public class Menu0Manager : MonoBehaviour
 	public void OnSelectMapItem()
 	{
 		// Data holds the boxed int id assigned in LoadAvailableMaps.
-		m_SelectedMapId = (int) ((IEZDragDrop) m_ListMapSelect.SelectedItem).Data;
+		m_SelectedMapId = (int) m_ListMapSelect.SelectedItem.Data;
 		if (IsPlayableMap(m_SelectedMapId) == true)
 		{
 			// Shown as a 1-based level number, e.g. map 5 displays "Level 3 of MapCount - 3".

@@ -152,7 +152,7 @@ public class Menu1Manager : MonoBehaviour
 		int currentMapId = GameManager.GetSingleton().CurrentMapId;
 		// Only ids 4 to 24 have a map-overview frame, which matches the ranges MapOverview
 		// handles.
-		if (currentMapId > 3 && currentMapId < 25)
+		if (currentMapId > 3 && currentMapId < LevelMapInfo.GetSingleton().MapCount)
 		{
 			m_MapOverview.SetFrameForMapId(currentMapId);
 		}
@@ -378,11 +378,11 @@ public class Menu1Manager : MonoBehaviour
 	
 	public bool AddTower(int index, TowerClass type)
 	{
-		int index2 = GetNextEmptySlotIndex();
+		int slotIndex = GetNextEmptySlotIndex();
 		bool ret = false;
-		if(index2 >= 0)
+		if(slotIndex >= 0)
 		{
-			m_SelectedTowers[index2].SetIcon(index, type);
+			m_SelectedTowers[slotIndex].SetIcon(index, type);
 			ret = true;
 		}
 		

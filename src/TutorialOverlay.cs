@@ -197,8 +197,7 @@ public class TutorialOverlay : MonoBehaviour
     {
         m_IsHintDisplayed = false;
 
-        EZTransition transIn = m_PanelTutorial.GetTransition(UIPanelManager.SHOW_MODE.DismissBack);
-        transIn.Start();
+        m_PanelTutorial.GetTransition(UIPanelManager.SHOW_MODE.DismissBack).Start();
 
         LevelManager.GetSingleton().ResumeGame();
     }
