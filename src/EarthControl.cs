@@ -411,8 +411,8 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
             }
 
             // Increase resources by initial cost. 
-            uint upgradeCost = TowerProperties.GetSingleton().GetRecycleValue(tower.TowerClass);
-            ResourceControl.GetSingleton().IncreaseResources(upgradeCost);
+            uint recycleValue = TowerProperties.GetSingleton().GetRecycleValue(tower.TowerClass);
+            ResourceControl.GetSingleton().IncreaseResources(recycleValue);
 
             // Recycle the tower
             m_TowerPools[buttonId].Recycle(towerObject);
@@ -636,11 +636,11 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
                 else
                 {
                     // Return positions of the generator cell.
-                    Vector3 position1;
+                    Vector3 generatorPosition;
                     if (Mathf.Abs(cell.Latitude - cellInList.Latitude) == 1 &&
-                        m_HexagonMap.GetPositionByIndex(cellInList.Latitude, cellInList.Longitude, out position1))
+                        m_HexagonMap.GetPositionByIndex(cellInList.Latitude, cellInList.Longitude, out generatorPosition))
                     {
-                        float distance = Vector3.Distance(position, position1);
+                        float distance = Vector3.Distance(position, generatorPosition);
                         if (distance <= (m_HexagonMap.InterRingDistanceLong * 1.5f))
                         {
                             generatorObject = generator.gameObject;
@@ -807,12 +807,12 @@ public class EarthControl : MonoBehaviour, IGameControl, IPausable
     private Vector3 GetTowerRegionScale(float range)
     {
         // Region scale according to range
-        float value = m_HexagonMap.InterRingDistanceLong / 2;
+        float halfRingDistance = m_HexagonMap.InterRingDistanceLong / 2;
         float scale;
         if (range <= MinRange)
-            scale = (MinRange / value);
+            scale = (MinRange / halfRingDistance);
         else
-            scale = (range / value);
+            scale = (range / halfRingDistance);
 
         // Scale the size of the highlight mesh accordingly.
         return new Vector3(scale, scale, scale);

@@ -62,10 +62,9 @@ public class FileUtility {
 		string filepath = Application.persistentDataPath + "/" + filename + ".txt";
 
 		try {
-			string strSave = content;
 			// false means overwrite rather than append.
 			StreamWriter strWriter = new StreamWriter(filepath, false);
-			strWriter.Write(strSave);
+			strWriter.Write(content);
 			strWriter.Close();
 			
 			Debug.Log("FileUtility.WriteTextFile() Writing to file '" + filename + "' Success.");

@@ -259,13 +259,13 @@ public class MapLoader
 			// Pre-fixed tower mode.
 			m_IsCustomizableTowers = false;
 			// Without TowerSlots, a non-empty TowerClasses list is mandatory.
-			ArrayList towerClass = table["TowerClasses"] as ArrayList;
-			if(towerClass != null && towerClass.Count > 0)
+			ArrayList towerClasses = table["TowerClasses"] as ArrayList;
+			if(towerClasses != null && towerClasses.Count > 0)
 			{
 				m_TowersPreFixed.Clear();
-				for(int i = 0; i < towerClass.Count; i++)
+				for(int i = 0; i < towerClasses.Count; i++)
 				{
-					string towerStr = towerClass[i].ToString();
+					string towerStr = towerClasses[i].ToString();
 					TowerClass tower = TowerProperties.GetSingleton().GetTowerClassForString(towerStr);
 					m_TowersPreFixed.Add(tower);
 				}
@@ -404,8 +404,7 @@ public class MapLoader
 						}
 					}
 
-					Battery battery_struct = new Battery(cell, strength, attackLines);
-					m_Batteries.Add(battery_struct);
+					m_Batteries.Add(new Battery(cell, strength, attackLines));
 				}
 			}
 		}
